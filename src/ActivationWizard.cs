@@ -70,7 +70,7 @@ internal class ActivationWizard : LicensingWizardBase
 
     protected override string StrGetTitle()
     {
-        return ClientResources.GetActivationTitle();
+        return ClientResources.ACTIVATION_WIZARD_TITLE;
     }
 
     private void ClosePage()
@@ -83,8 +83,8 @@ internal class ActivationWizard : LicensingWizardBase
 
     /// <summary>
     /// Runs when the activation worker ends. A cancelled run is treated as Cancel. Otherwise the
-    /// message goes to the Next button as its value, which arrives as clickArgs.Value in
-    /// OnButtonCommand.
+    /// success flag goes to the Next button as its value, which arrives as clickArgs.Data in
+    /// OnButtonCommand, and the message is kept for the failure dialog.
     /// </summary>
     private void OnWorkerFinished(object sender, LicensingWorkerThreadPage.WorkerEventArgs e)
     {
@@ -96,7 +96,7 @@ internal class ActivationWizard : LicensingWizardBase
                 return;
             }
             this.Parameters.StatusMessage = e.Message;
-            this.PageController.ApplyButtonValue(ButtonEventRouter.ButtonId.Next, e.Message);
+            this.PageController.ApplyButtonValue(ButtonEventRouter.ButtonId.Next, e.Succeeded);
         }
     }
 
@@ -147,20 +147,20 @@ internal class ActivationWizard : LicensingWizardBase
                             Process.Start("http://www.licensing-help.example/Products/Licensing/v_2/ActivationHelp");
                             break;
                         case 1:
-                            clickArgs.Navigator.GoToPage(1);
+                            clickArgs.Owner.GoToPage(1);
                             break;
                         case 2:
-                            clickArgs.Navigator.GoToPage(2);
+                            clickArgs.Owner.GoToPage(2);
                             break;
                         case 3:
                             // true means the activation succeeded and the wizard shows the success
                             // page. false shows a failure dialog: online mode gives only a close
                             // button, and offline mode also offers manual activation.
-                            if (clickArgs.Value != null && clickArgs.Value is bool)
+                            if (clickArgs.Data != null && clickArgs.Data is bool)
                             {
-                                if ((bool)clickArgs.Value)
+                                if ((bool)clickArgs.Data)
                                 {
-                                    clickArgs.Navigator.GoToPage(3);
+                                    clickArgs.Owner.GoToPage(3);
                                     return;
                                 }
                                 if (this.Parameters.Licence.OnlineMode())
@@ -172,27 +172,27 @@ internal class ActivationWizard : LicensingWizardBase
                             }
                             break;
                         case 4:
-                            clickArgs.Navigator.GoToPage(2);
+                            clickArgs.Owner.GoToPage(2);
                             break;
                         case 5:
                             // Closing the failure dialog returns to the intro page.
-                            clickArgs.Navigator.GoToPage(0);
+                            clickArgs.Owner.GoToPage(0);
                             break;
                         case 6:
-                            clickArgs.Navigator.GoToPage(2);
+                            clickArgs.Owner.GoToPage(2);
                             break;
                         case 8:
-                            clickArgs.Navigator.GoToPage(0);
+                            clickArgs.Owner.GoToPage(0);
                             // The manual button is shown again on the intro page when the user
                             // returns to it.
                             this.PageController.ShowButton(ButtonEventRouter.ButtonId.ActivateManually);
                             break;
                         case 9:
-                            if (clickArgs.Value != null && clickArgs.Value is bool)
+                            if (clickArgs.Data != null && clickArgs.Data is bool)
                             {
-                                if ((bool)clickArgs.Value)
+                                if ((bool)clickArgs.Data)
                                 {
-                                    clickArgs.Navigator.GoToPage(3);
+                                    clickArgs.Owner.GoToPage(3);
                                     return;
                                 }
                                 this.RunWizardStep(sender, "ma-", e, ButtonEventRouter.ButtonId.None, "", new LicensingWizardBase.WizardEventHandler(this.OnButtonCommand));
@@ -205,7 +205,7 @@ internal class ActivationWizard : LicensingWizardBase
                             // Every cancel path clears the licence error text, closes the form and
                             // releases the mutex. DialogResult stays at Ignore, so the host sees
                             // that activation did not finish.
-                            this.Parameters.Licence.SetErrorText("");
+                            this.Parameters.Licence.SetResult("");
                             base.Close();
                             this.Parameters.ReleaseInstanceMutex();
                             break;

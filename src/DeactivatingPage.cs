@@ -44,9 +44,9 @@ class DeactivatingPage : LicensingWorkerThreadPage
 	#region private methods
 	private void TranslateStrings()
 	{
-		this.GetConnectLabel().Text = wizardParams.Substitutions.Translate(ClientResources.MsgConnectingToServer());
-		this.GetHeaderLabel().Text = wizardParams.Substitutions.Translate(ClientResources.TitleDeactivating());
-		this.GetPleaseWaitLabel().Text = wizardParams.Substitutions.Translate(ClientResources.MsgPleaseWaitWhilePerformingAction());
+		this.GetConnectLabel().Text = wizardParams.Substitutions.Substitute(ClientResources.DEACTIVATION_PAGE_DEACTIVATING_CONNECTING);
+		this.GetHeaderLabel().Text = wizardParams.Substitutions.Substitute(ClientResources.DEACTIVATION_PAGE_DEACTIVATING_CONNECT);
+		this.GetPleaseWaitLabel().Text = wizardParams.Substitutions.Substitute(ClientResources.DEACTIVATION_PAGE_DEACTIVATING_PLEASE_WAIT);
 	}
 
 	#endregion //ndef private methods
@@ -55,7 +55,7 @@ class DeactivatingPage : LicensingWorkerThreadPage
 
 	internal override void SetFailureMessages()
 	{
-		this.GetConnectLabel().Text = wizardParams.Substitutions.Translate(ClientResources.MsgUnableToDeactivateLicence());
+		this.GetConnectLabel().Text = wizardParams.Substitutions.Substitute(ClientResources.DEACTIVATION_PAGE_DEACTIVATING_CONNECTION_FAILED_CONNECT);
 		// Cleared so that only the failure text shows on the connect label.
 		this.GetPleaseWaitLabel().Text = "";
 	} // internal override void SetFailureMessages

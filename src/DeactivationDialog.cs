@@ -14,7 +14,7 @@ class DeactivationDialog : LicensingWizardBase
 
 	internal DeactivationDialog(Licence licence, System.Drawing.Icon icon
 		)
-		: base(licence, ClientResources.MsgDeactivationWindowTitle(), false, icon)
+		: base(licence, ClientResources.ZALRILIO, false, icon)
 	{
 		// The base constructor can set DialogResult to Abort, in which case no pages or help
 		// handler are set up.
@@ -32,7 +32,7 @@ class DeactivationDialog : LicensingWizardBase
 		, System.Drawing.Icon icon
 		)
 		: base(deldwd, delgsnd, objContext, licence,
-			ClientResources.MsgDeactivationWindowTitle(), false, icon)
+			ClientResources.ZALRILIO, false, icon)
 	{
 		if (DialogResult != DialogResult.Abort)
 		{
@@ -66,15 +66,16 @@ class DeactivationDialog : LicensingWizardBase
 		return new PageHandler(new PageRegistration[] {
 			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon), dip, 
 				new ButtonEventRouter(new ButtonEventRouter.ButtonConfig[] {
-					new ButtonEventRouter.ButtonConfig(WizardButton.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageIntro-Next", dip),
-					new ButtonEventRouter.ButtonConfig(WizardButton.Cancel, true, new EventHandler<EventArgs>(OnButtonClicked), "Cancel")})),
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageIntro-Next", dip),
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, new EventHandler<EventArgs>(OnButtonClicked), "Cancel")})),
 			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon), dtwp,
 				new ButtonEventRouter(new ButtonEventRouter.ButtonConfig[] {
-					new ButtonEventRouter.ButtonConfig(WizardButton.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageDeactivating-Next")})),
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageDeactivating-Next"),
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, new EventHandler<EventArgs>(dtwp.OnButtonClicked), "DeactivationPageDeactivating-Cancel", new LicensingWorkerThreadPage.ButtonHandlerInfo(new EventHandler<EventArgs>(OnButtonClicked), dtwp))})),
 			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon),
 				new DeactivationPage(Parameters, new SelectionChangedHandler(OnDeactivationCompleteEventHandler), Parameters.CurrentIcon),
 				new ButtonEventRouter(new ButtonEventRouter.ButtonConfig[] {
-					new ButtonEventRouter.ButtonConfig(WizardButton.Finish, true, new EventHandler<EventArgs>(OnButtonClicked), "CloseSuccess")}))
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Finish, true, new EventHandler<EventArgs>(OnButtonClicked), "CloseSuccess")}))
 			});
 	} // protected override PageHandler PageHandlerConfigure()
 
@@ -95,12 +96,12 @@ class DeactivationDialog : LicensingWizardBase
 			// as its value.
 			if (e.Cancelled)
 			{
-				PageController.ApplyButtonValue(WizardButton.Cancel, null);
+				PageController.ApplyButtonValue(ButtonEventRouter.ButtonId.Cancel, null);
 			}
 			else
 			{
 				Parameters.StatusMessage = e.Message;
-				PageController.ApplyButtonValue(WizardButton.Next, e.Succeeded);
+				PageController.ApplyButtonValue(ButtonEventRouter.ButtonId.Next, e.Succeeded);
 			}
 		}
 	} // private void OnDeactivatingLicenseEventHandler()
@@ -118,11 +119,11 @@ class DeactivationDialog : LicensingWizardBase
 			sb.Append(s);
 			if (count < dh.SerialProducts.Keys.Count - 2)
 			{
-				sb.Append(ClientResources.MsgEntryDelimiter());
+				sb.Append(ClientResources.SEPARATOR);
 			}
 			else if (count < dh.SerialProducts.Keys.Count - 1)
 			{
-				sb.Append(ClientResources.TextAND());
+				sb.Append(ClientResources.PENULTIMATE_ITEM_SEPARATOR);
 			}
 
 			count++;
@@ -133,7 +134,7 @@ class DeactivationDialog : LicensingWizardBase
 
 	protected override string StrGetTitle()
 	{
-		return ClientResources.MsgSerialNumberManagerTitle();
+		return ClientResources.DEACTIVATION_WIZARD_TITLE;
 	}
 
 	/// <summary>
@@ -147,7 +148,7 @@ class DeactivationDialog : LicensingWizardBase
 			ButtonEventRouter.ButtonClickArgs bcp = (ButtonEventRouter.ButtonClickArgs)sender;
 			// Each case matches the command string registered with a button in
 			// PageHandlerConfigure.
-			switch (bcp.retVal as string)
+			switch (bcp.Command as string)
 			{
 				case "HelpRequested":
 					{
@@ -156,37 +157,37 @@ class DeactivationDialog : LicensingWizardBase
 					}
 				case "DeactivationPageIntro-Next":
 					{
-						if (bcp.contextObject != null && bcp.contextObject is DeactivationPageIntro)
+						if (bcp.Data != null && bcp.Data is DeactivationPageIntro)
 						{
 							//create list of required deactivations
 							m_sNumOfDeactProd = new Dictionary<string, IList<Licence.LicenceFeature>>();
-							((DeactivationPageIntro)bcp.contextObject).FillSelection(m_sNumOfDeactProd);
+							((DeactivationPageIntro)bcp.Data).FillSelection(m_sNumOfDeactProd);
 							Parameters.PendingData = m_sNumOfDeactProd;
-							bcp.source.GoToPage(1);
+							bcp.Owner.GoToPage(1);
 						}
 						break;
 					}
 				case "DeactivationPageDeactivating-Next":
 					{
-						if (bcp.contextObject != null && bcp.contextObject is bool)
+						if (bcp.Data != null && bcp.Data is bool)
 						{
-							bool val = (bool)bcp.contextObject;
+							bool val = (bool)bcp.Data;
 							// On success the wizard moves to the completion page; on failure it
 							// runs the shared "ad-" step with the summary text.
 							if (val == true)
 							{
-								bcp.source.GoToPage(2);
+								bcp.Owner.GoToPage(2);
 							}
 							else
 							{
-								this.RunWizardStep(sender, "ad-", e, (WizardButton)ushort.MaxValue, "", new WizardEventHandler(GetChildDialogSummaryText));
+								this.RunWizardStep(sender, "ad-", e, (ButtonEventRouter.ButtonId)ushort.MaxValue, "", new WizardEventHandler(OnButtonClicked));
 							}
 						}
 						break;
 					}
 				case "ad-LicDlgClose":
 					{
-						bcp.source.GoToPage(0);
+						bcp.Owner.GoToPage(0);
 						break;
 					}
 				case "DeactivationPageDeactivating-Cancel":

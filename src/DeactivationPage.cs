@@ -24,7 +24,7 @@ internal class DeactivationPage : SuccessPageBase
 		// Starting hidden means the first time the page is shown raises VisibleChanged and fills
 		// the texts.
 		this.Visible = false;
-		this.GetProductList().Alert = Color.Red;
+		this.GetProductList().SetDotColor(Color.Red);
 	}
 
 	internal void AddDeactivationHandler(DeactivationDialog.SelectionChangedHandler handler)
@@ -85,7 +85,7 @@ internal class DeactivationPage : SuccessPageBase
 			TextSubstitutor mappedStrings = new TextSubstitutor(substitutor, selection);
 			// Registered before either message is built so both the deactivated-products text and
 			// the remaining-licences text can use the serial number placeholder.
-			mappedStrings.AddArgument("{SERIAL_NUMBER}", new DeactivationDialog.ContextTextProvider(DeactivationDialog.FormatSerialNumber));
+			mappedStrings.AddSubstitution("{SERIAL_NUMBER}", new DeactivationDialog.ContextTextProvider(DeactivationDialog.GetChildDialogSummaryText));
 
 			if (selection.SerialProducts != null)
 			{
@@ -106,11 +106,11 @@ internal class DeactivationPage : SuccessPageBase
 					// zero, gets the plural.
 					if (products.Count == 1)
 					{
-						mappedStrings.SubstituteInto(ClientResources.DEACTIVATION_PAGE_SUCCESS_SERIAL_NUMBER_DEACTIVATED_SINGULAR, ref information);
+						mappedStrings.SubstituteToControl(ClientResources.DEACTIVATION_PAGE_SUCCESS_SERIAL_NUMBER_DEACTIVATED_SINGULAR, ref information);
 					}
 					else
 					{
-						mappedStrings.SubstituteInto(ClientResources.DEACTIVATION_PAGE_SUCCESS_SERIAL_NUMBER_DEACTIVATED_PLURAL, ref information);
+						mappedStrings.SubstituteToControl(ClientResources.DEACTIVATION_PAGE_SUCCESS_SERIAL_NUMBER_DEACTIVATED_PLURAL, ref information);
 					}
 				}
 				else
@@ -125,7 +125,7 @@ internal class DeactivationPage : SuccessPageBase
 			RtfTextBox remaining = this.GetRtfComment();
 			// Filled even when SerialProducts is null, so the remaining-licence text is always
 			// refreshed when the page is shown.
-			mappedStrings.SubstituteInto(ClientResources.DEACTIVATION_PAGE_SUCCESS_LICENSES_REMAINING, ref remaining);
+			mappedStrings.SubstituteToControl(ClientResources.DEACTIVATION_PAGE_SUCCESS_LICENSES_REMAINING, ref remaining);
 		}
 	}
 }

@@ -50,7 +50,7 @@ class DeactivationPageIntro : LicensingPageBase
 		m_wizfrmparampacket = wizfrmparampacket;
 		// We always want to hear about this event first so we can 
 		// sort out the state of the wizard
-		m_eventhandlerDisableButtons += m_wizfrmparampacket.OnDisableButtons;
+		m_eventhandlerDisableButtons += m_wizfrmparampacket.SetButtons;
 		this.VisibleChanged += new EventHandler(this.WizardFormBase_VisibleChanged);
 
 		// The listbox holds the serial numbers retrieved from the licence
@@ -59,15 +59,15 @@ class DeactivationPageIntro : LicensingPageBase
 
 		// Sort out the title and instructions to the user
 
-		m_lblDescription.Text = m_wizfrmparampacket.Substitutions.Translate(ClientResources.MsgDeactivationDescription());
-		this.GetHeaderLabel().Text = m_wizfrmparampacket.Substitutions.Translate(ClientResources.TitleDeactivation());
+		m_lblDescription.Text = m_wizfrmparampacket.Substitutions.Substitute(ClientResources.DEACTIVATION_PAGE_INTRO_DESCRIPTION);
+		this.GetHeaderLabel().Text = m_wizfrmparampacket.Substitutions.Substitute(ClientResources.DEACTIVATION_PAGE_INTRO_HEADER);
 
 		// Wired after the list is filled; FillListOfSerNumbers calls the handler directly when it
 		// auto-selects the only entry.
 		m_lbSerNum.SelectedIndexChanged += new EventHandler(lbSerNum_SelectedIndexChanged);
 		
-		m_wizfrmparampacket.Substitutions.Translate(ClientResources.MsgProductsRetrieved(), ref m_rtlProductsDeactivated);
-		m_wizfrmparampacket.Substitutions.Translate(ClientResources.MsgSerialNoRetrieved(), ref m_rtlSerialNo);
+		m_wizfrmparampacket.Substitutions.SubstituteToControl(ClientResources.DEACTIVATION_PAGE_INTRO_PRODUCTS_DEACTIVATED, ref m_rtlProductsDeactivated);
+		m_wizfrmparampacket.Substitutions.SubstituteToControl(ClientResources.DEACTIVATION_PAGE_INTRO_PRODUCTS_SERIAL_NUMBER, ref m_rtlSerialNo);
 	} // internal DeactivationPageIntro - Constructor
 
 	void lbSerNum_SelectedIndexChanged(object sender, EventArgs e)
@@ -83,7 +83,7 @@ class DeactivationPageIntro : LicensingPageBase
 		}
 
 		// Make sure buttons are sensible
-		m_eventhandlerDisableButtons(WizardButton.Next, (m_lbSerNum.SelectedItem != null), true);
+		m_eventhandlerDisableButtons(ButtonEventRouter.ButtonId.Next, (m_lbSerNum.SelectedItem != null), true);
 	}
 
 
@@ -96,7 +96,7 @@ class DeactivationPageIntro : LicensingPageBase
 	{
 		if (this.Visible)
 		{
-			m_eventhandlerDisableButtons(WizardButton.Next, m_lbSerNum.SelectedItem != null, true);
+			m_eventhandlerDisableButtons(ButtonEventRouter.ButtonId.Next, m_lbSerNum.SelectedItem != null, true);
 			// Aligns the products caption with the product list; the 3 is a fixed offset added to
 			// the splitter position and the Panel2 margin and padding.
 			m_rtlProductsDeactivated.Left= 3+this.m_splc.SplitterDistance + this.m_splc.Panel2.Margin.Left + this.m_splc.Panel2.Padding.Left;
@@ -267,8 +267,8 @@ class DeactivationPageIntro : LicensingPageBase
 		this.m_rtlProductsDeactivated.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.m_rtlProductsDeactivated.Location = new System.Drawing.Point(274, 0);
 		this.m_rtlProductsDeactivated.Name = "m_rtlProductsDeactivated";
-		this.m_rtlProductsDeactivated.Rtf = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r\n\\" +
-			"viewkind4\\uc1\\pard\\f0\\fs17 Associated Products.\\par\r\n}\r\n";
+		this.m_rtlProductsDeactivated.SetRtf("{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r\n\\" +
+			"viewkind4\\uc1\\pard\\f0\\fs17 Associated Products.\\par\r\n}\r\n");
 		this.m_rtlProductsDeactivated.Size = new System.Drawing.Size(256, 57);
 		this.m_rtlProductsDeactivated.TabIndex = 1;
 		// 
@@ -278,8 +278,8 @@ class DeactivationPageIntro : LicensingPageBase
 		this.m_rtlSerialNo.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 		this.m_rtlSerialNo.Location = new System.Drawing.Point(0, 0);
 		this.m_rtlSerialNo.Name = "m_rtlSerialNo";
-		this.m_rtlSerialNo.Rtf = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r\n\\" +
-			"viewkind4\\uc1\\pard\\f0\\fs17 D: Serial No.\\par\r\n}\r\n";
+		this.m_rtlSerialNo.SetRtf("{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r\n\\" +
+			"viewkind4\\uc1\\pard\\f0\\fs17 D: Serial No.\\par\r\n}\r\n");
 		this.m_rtlSerialNo.Size = new System.Drawing.Size(259, 56);
 		this.m_rtlSerialNo.TabIndex = 0;
 		// 

@@ -14,7 +14,7 @@ class HtmlTextConverter
 	{
 		XslCompiledTransform xslt = new XslCompiledTransform();
 		XmlDocument doc = new XmlDocument();
-		doc.LoadXml(ClientResources.strHTML);
+		doc.LoadXml(ClientResources.Html2Rtf);
 		xslt.Load(doc);
 		return xslt;
 	}

@@ -14,7 +14,7 @@ class LicenceFactory
 	internal static string FormatMessage( string strEntity, bool bPlural )
 	{
 		// The resource string is a format pattern into which the entity name is inserted as {0}.
-		return string.Format(bPlural? ClientResources.WordPlural() :ClientResources.WordSingular(), strEntity);
+		return string.Format(bPlural? ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_PLURAL :ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_SINGULAR, strEntity);
 	}
 
 	/// <summary>
@@ -33,37 +33,37 @@ class LicenceFactory
 		try
 		{
 			LicenceParser rk = new LicenceParser();
-			rk.AssignValues(strEntity);
+			rk.Load(strEntity);
 
 			// A null licence type falls back to the default name; the product name and edition
 			// below fall back only when they are empty.
-			if( ( lb.Logo = rk.Licence()) == null)
+			if( ( lb.Logo = rk.GetIcon()) == null)
 			{
-				lb.Logo = ClientResources.NameDefaultLicencingType();
+				lb.Logo = ClientResources.Exclam;
 			}
 
 			lb.ProductKey = strDefaultLicenceName;
-			if( ( lb.ProductName = rk.Default()) == "" )
+			if( ( lb.ProductName = rk.GetTitle()) == "" )
 			{
-				lb.ProductName =  ClientResources.NameDefaultProduct();
+				lb.ProductName =  ClientResources.ERROR_DEFAULT_TITLE;
 			}
 
 			// only an explicit "false" counts as false
-			string def = rk.Notext();
+			string def = rk.GetManualButtonShow();
 			// Anything other than the exact string "false", including null, marks the licence as a
 			// trial.
 			lb.IsTrial = (def != "false");
 
-			if ( ( lb.Edition = rk.Edition()) == "")
+			if ( ( lb.Edition = rk.GetDescription()) == "")
 			{
-				lb.Edition = ClientResources.NameDefaultEdition();
+				lb.Edition = ClientResources.ERROR_PAGE_DEFAULT_ERROR_DESCRIPTION;
 			}
-			lb.Version = rk.Version();
+			lb.Version = rk.GetHelp();
 		}
 		catch( Exception )
 		{
-			lb.Logo = ClientResources.NameDefaultLicencingType();
-			lb.ProductName =  ClientResources.NameDefaultProduct();
+			lb.Logo = ClientResources.Exclam;
+			lb.ProductName =  ClientResources.ERROR_DEFAULT_TITLE;
 			lb.ProductKey = strDefaultLicenceName;
 			lb.IsTrial = true;
 			lb.Edition = strEntity;

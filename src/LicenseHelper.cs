@@ -40,9 +40,9 @@ internal static class LicenseHelper
 		}
 
 		// The checksum covers the first 14 characters, for example "1234-5678-9ABC". The key must
-		// end with al.ul of that text written as 4 hex digits.
+		// end with the CRC-16 of that text written as 4 hex digits.
 		var body = key.Substring(0, 14);
-		var checksum = string.Format("{0:X4}", al.ul(body));
+		var checksum = string.Format("{0:X4}", MachineSecurity.ComputeCrc16(body));
 		if (!(key.EndsWith(checksum)))
 		{
 			return false;
@@ -134,7 +134,7 @@ internal static class LicenseHelper
 		{
 			// New format: the 12-character body, for example "AB-1-2-12345", is checksummed.
 			var newBody = serial.Substring(0, 12);
-			var newChecksum = string.Format("{0:X4}", al.ul(newBody));
+			var newChecksum = string.Format("{0:X4}", MachineSecurity.ComputeCrc16(newBody));
 			if (!(serial.EndsWith(newChecksum)))
 			{
 				return false;
@@ -144,7 +144,7 @@ internal static class LicenseHelper
 		{
 			// Old format: the 14-character body, for example "123-456-123456", is checksummed.
 			var oldBody = serial.Substring(0, 14);
-			var oldChecksum = string.Format("{0:X4}", al.ul(oldBody));
+			var oldChecksum = string.Format("{0:X4}", MachineSecurity.ComputeCrc16(oldBody));
 			if (!(serial.EndsWith(oldChecksum)))
 			{
 				return false;
@@ -170,11 +170,11 @@ internal static class LicenseHelper
 			try
 			{
 				Directory.CreateDirectory(folder);
-				al.um(folder);
+				MachineSecurity.ProtectFile(folder);
 			}
 			catch
 			{
-				throw new ActivationConnectionException(ClientResources.bd());
+				throw new ActivationConnectionException(ClientResources.UnableToCreate);
 			}
 		}
 
@@ -269,11 +269,11 @@ internal static class LicenseHelper
 						if (includeVersions)
 						{
 							var versionFeature = new Licence.LicenceFeature();
-							versionFeature.a(currentName);
-							versionFeature.b("");
-							versionFeature.a(-1);
-							versionFeature.b(int.Parse(versionName.Substring(0, versionName.IndexOf('.'))));
-							versionFeature.c(int.Parse(versionName.Substring(versionName.IndexOf('.') + 1)));
+							versionFeature.SetName(currentName);
+							versionFeature.SetType("");
+							versionFeature.SetAction(-1);
+							versionFeature.SetMajorVersion(int.Parse(versionName.Substring(0, versionName.IndexOf('.'))));
+							versionFeature.SetMinorVersion(int.Parse(versionName.Substring(versionName.IndexOf('.') + 1)));
 							features.Add(versionFeature);
 						}
 						else
@@ -281,7 +281,7 @@ internal static class LicenseHelper
 							var found = false;
 							foreach (var existing in features)
 							{
-								if (existing.a() == currentName)
+								if (existing.GetName() == currentName)
 								{
 									found = true;
 									break;
@@ -291,11 +291,11 @@ internal static class LicenseHelper
 							if (!(found))
 							{
 								var productFeature = new Licence.LicenceFeature();
-								productFeature.a(currentName);
-								productFeature.b("");
-								productFeature.a(-1);
-								productFeature.b(-1);
-								productFeature.c(-1);
+								productFeature.SetName(currentName);
+								productFeature.SetType("");
+								productFeature.SetAction(-1);
+								productFeature.SetMajorVersion(-1);
+								productFeature.SetMinorVersion(-1);
 								features.Add(productFeature);
 							}
 						}
@@ -327,7 +327,7 @@ internal static class LicenseHelper
 				var versionNames = new List<string>();
 				// With versions, this records versions found under the other licensing root that
 				// have no subkey here. If that root is missing, the serial is not added at all.
-				var legacyKey = Licence.a(0, "Thingummy Software\\Licensing\\" + productName, false);
+				var legacyKey = Licence.OpenRegistryKey(0, "Thingummy Software\\Licensing\\" + productName, false);
 				if (legacyKey == null)
 				{
 					return;
@@ -347,11 +347,11 @@ internal static class LicenseHelper
 				foreach (var versionName in versionNames)
 				{
 					var versionFeature = new Licence.LicenceFeature();
-					versionFeature.a(currentName);
-					versionFeature.b("");
-					versionFeature.a(-1);
-					versionFeature.b(int.Parse(versionName.Substring(0, versionName.IndexOf('.'))));
-					versionFeature.c(int.Parse(versionName.Substring(versionName.IndexOf('.') + 1)));
+					versionFeature.SetName(currentName);
+					versionFeature.SetType("");
+					versionFeature.SetAction(-1);
+					versionFeature.SetMajorVersion(int.Parse(versionName.Substring(0, versionName.IndexOf('.'))));
+					versionFeature.SetMinorVersion(int.Parse(versionName.Substring(versionName.IndexOf('.') + 1)));
 					features.Add(versionFeature);
 				}
 			}
@@ -360,7 +360,7 @@ internal static class LicenseHelper
 				var found = false;
 				foreach (var existing in features)
 				{
-					if (existing.a() == currentName)
+					if (existing.GetName() == currentName)
 					{
 						found = true;
 						break;
@@ -370,11 +370,11 @@ internal static class LicenseHelper
 				if (!(found))
 				{
 					var productFeature = new Licence.LicenceFeature();
-					productFeature.a(currentName);
-					productFeature.b("");
-					productFeature.a(-1);
-					productFeature.b(-1);
-					productFeature.c(-1);
+					productFeature.SetName(currentName);
+					productFeature.SetType("");
+					productFeature.SetAction(-1);
+					productFeature.SetMajorVersion(-1);
+					productFeature.SetMinorVersion(-1);
 					features.Add(productFeature);
 				}
 			}
@@ -414,7 +414,7 @@ internal static class LicenseHelper
 
 	internal static void LoadLicensesFromRegistry(string serialFilter, bool includeVersions, ref Dictionary<string, IList<Licence.LicenceFeature>> licences)
 	{
-		var licensingKey = Licence.a(0, "ZalriLio\\Licensing", true, false);
+		var licensingKey = Licence.OpenRegistryKey(0, "ZalriLio\\Licensing", true, false);
 		if (licensingKey == null)
 		{
 			return;
@@ -445,7 +445,7 @@ internal static class LicenseHelper
 	/// </summary>
 	internal static string GetRealm(string header)
 	{
-		var realm = ClientResources.aD();
+		var realm = ClientResources.HTTProxy;
 		if (header != null && header.IndexOf("realm=\"") >= 0)
 		{
 			var start = header.IndexOf("realm=\"") + "realm=\"".Length;
@@ -458,35 +458,7 @@ internal static class LicenseHelper
 
 	internal static string BuildDeactivationRequest(string serialNumber, string session, List<Licence.LicenceFeature> products, string machineHash)
 	{
-		var builder = new StringBuilder();
-		builder.Append("<data>\r\n");
-		builder.Append("<version>3</version>\r\n");
-		builder.Append("<machinehash>" + machineHash + "</machinehash>\r\n");
-		builder.Append("<serialnumber>" + serialNumber + "</serialnumber>\r\n");
-		builder.Append("<session>" + session + "</session>\r\n");
-		// Product names are written back in their old form, for the receiving side.
-		if (products != null)
-		{
-			builder.Append("<products>\r\n");
-			foreach (var product in products)
-			{
-				var name = product.a();
-				foreach (var names in ProductNameMap)
-				{
-					if (names.Length == 2 && name == names[1])
-					{
-						name = names[0];
-					}
-				}
-
-				builder.Append("<product name=\"" + name + "\" />\r\n");
-			}
-
-			builder.Append("</products>\r\n");
-		}
-
-		builder.Append("</data>");
-		var data = builder.ToString();
+		var data = BuildRequestData(serialNumber, session, products, machineHash);
 		var rsa = new RSACryptoServiceProvider(new CspParameters
 		                                       {
 		                                       	Flags =
@@ -503,5 +475,41 @@ internal static class LicenseHelper
 		var request = "<deactivationrequest>\r\n" + data + "\r\n<signature>\r\n" + signature + "\r\n</signature>\r\n</deactivationrequest>\r\n";
 
 		return request;
+	}
+
+	/// <summary>
+	/// The data element of a request, the part that a deactivation request signs.
+	/// </summary>
+	internal static string BuildRequestData(string serialNumber, string session, List<Licence.LicenceFeature> products, string machineHash)
+	{
+		var builder = new StringBuilder();
+		builder.Append("<data>\r\n");
+		builder.Append("<version>3</version>\r\n");
+		builder.Append("<machinehash>" + machineHash + "</machinehash>\r\n");
+		builder.Append("<serialnumber>" + serialNumber + "</serialnumber>\r\n");
+		builder.Append("<session>" + session + "</session>\r\n");
+		// Product names are written back in their old form, for the receiving side.
+		if (products != null)
+		{
+			builder.Append("<products>\r\n");
+			foreach (var product in products)
+			{
+				var name = product.GetName();
+				foreach (var names in ProductNameMap)
+				{
+					if (names.Length == 2 && name == names[1])
+					{
+						name = names[0];
+					}
+				}
+
+				builder.Append("<product name=\"" + name + "\" />\r\n");
+			}
+
+			builder.Append("</products>\r\n");
+		}
+
+		builder.Append("</data>");
+		return builder.ToString();
 	}
 }

@@ -49,6 +49,8 @@ class LicensingPageBase : UserControl
 
 	internal delegate void TextReceiver(string strText);
 
+	internal delegate void ButtonStateHandler(ButtonEventRouter.ButtonId buttonId, bool fButtonAvailable, bool fProvideDefault);
+
 	//_______.
 	// Members.
 	//-------.
@@ -150,7 +152,7 @@ class LicensingPageBase : UserControl
 			objDialog.FileName = objAttrib.DefaultFileName ?? "file.txt";
 			objDialog.CheckPathExists = true;
 			objDialog.Filter = "Text Files (*.txt)|*.txt";
-			objDialog.Title = ClientResources.C();
+			objDialog.Title = ClientResources.ACTIVATIONREQUEST_SAVE_FILE_DIALOG_TITLE;
 			if(objDialog.ShowDialog() == DialogResult.OK)
 			{
 				string str = objDialog.FileName;
@@ -170,7 +172,7 @@ class LicensingPageBase : UserControl
 				}
 				catch
 				{
-					MessageBox.Show(String.Format(ClientResources.Q(), str), ClientResources.R(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+					MessageBox.Show(String.Format(ClientResources.CANT_READ_FILE, str), ClientResources.CANT_READ_FILE_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 				}
 			}
 		}
@@ -192,7 +194,7 @@ class LicensingPageBase : UserControl
 			objDialog.CheckPathExists = true;
 			objDialog.OverwritePrompt = true;
 			objDialog.Filter = "Text Files (*.txt)|*.txt";
-			objDialog.Title = ClientResources.C();
+			objDialog.Title = ClientResources.ACTIVATIONREQUEST_SAVE_FILE_DIALOG_TITLE;
 			if(objDialog.ShowDialog() == DialogResult.OK)
 			{
 				string str = objDialog.FileName;
@@ -215,7 +217,7 @@ class LicensingPageBase : UserControl
 				}
 				catch
 				{
-					MessageBox.Show(String.Format(ClientResources.S(), str), ClientResources.T(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+					MessageBox.Show(String.Format(ClientResources.CANT_SAVE_FILE, str), ClientResources.CANT_SAVE_FILE_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 				}
 			}
 		}
@@ -326,7 +328,7 @@ class SuccessPageBase : LicensingPageBase
 		if(this.Visible)
 		{
 			PopulateListView();
-			WizardParams.SetButtons(WizardButtons.Cancel, true, true);
+			WizardParams.SetButtons(ButtonEventRouter.ButtonId.Cancel, true, true);
 		}
 	}
 	#endregion SuccessPageBase_Constructors
@@ -425,9 +427,9 @@ class SuccessPageBase : LicensingPageBase
 		this.m_lblActionProducts.Location = new System.Drawing.Point(3, 3);
 		this.m_lblActionProducts.Name = "m_rtlActionProducts";
 		this.m_lblActionProducts.Padding = new System.Windows.Forms.Padding(0, 0, 0, 5);
-		this.m_lblActionProducts.Rtf = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r" +
+		this.m_lblActionProducts.SetRtf("{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r" +
 "\n\\viewkind4\\uc1\\pard\\f0\\fs17 DESIGN: The following products were succesfully <action" +
-"> on this computer.\\par\r\n}\r\n";
+"> on this computer.\\par\r\n}\r\n");
 		this.m_lblActionProducts.Size = new System.Drawing.Size(600, 39);
 		this.m_lblActionProducts.TabIndex = 33;
 		// 
@@ -455,8 +457,8 @@ class SuccessPageBase : LicensingPageBase
 		this.m_lblActionComment.Location = new System.Drawing.Point(3, 365);
 		this.m_lblActionComment.Name = "m_rtlActionComment";
 		this.m_lblActionComment.Padding = new System.Windows.Forms.Padding(0, 10, 0, 10);
-		this.m_lblActionComment.Rtf = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r" +
-"\n\\viewkind4\\uc1\\pard\\f0\\fs17 DESIGN: ActionComment\\par\r\n}\r\n";
+		this.m_lblActionComment.SetRtf("{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r" +
+"\n\\viewkind4\\uc1\\pard\\f0\\fs17 DESIGN: ActionComment\\par\r\n}\r\n");
 		this.m_lblActionComment.Size = new System.Drawing.Size(600, 44);
 		this.m_lblActionComment.TabIndex = 35;
 		// 
@@ -490,10 +492,10 @@ class SuccessPage : SuccessPageBase
 	internal SuccessPage(LicensingWizardBase.WizardParameters wizfrmparampacket, System.Drawing.Image imgIcon) : base(wizfrmparampacket, imgIcon)
 	{
 		// 1. Setup the main header label, replacing any tokens necessary.
-		GetHeaderLabel().Text = WizardParams.Substitutions.GetOutput(ClientResources.n());
+		GetHeaderLabel().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_TITLE);
 
 		// 2. Set the statuses OK.
-		GetProductList().SetIndicatorColor(Color.GreenYellow);
+		GetProductList().SetDotColor(Color.GreenYellow);
 
 		// 3. Blank out the comments.
 		GetRtfComment().Text = "";
@@ -551,22 +553,22 @@ class SuccessPage : SuccessPageBase
 		{
 			if (boolSeveralOrganizations)
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.GetOutput(ClientResources.l());
+				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_TRIAL_PLURAL);
 			}
 			else
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.GetOutput(ClientResources.m());
+				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_TRIAL_SINGULAR);
 			}
 		}
 		else
 		{
 			if (boolSeveralOrganizations)
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.GetOutput(ClientResources.j());
+				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_PLURAL);
 			}
 			else
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.GetOutput(ClientResources.k());
+				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_SINGULAR);
 			}
 		}
 	} // PopulateListView.

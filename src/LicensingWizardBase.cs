@@ -110,9 +110,9 @@ internal partial class LicensingWizardBase : Form
         this.Parameters.Substitutions = new TextSubstitutor(dictionary);
         if (fDoMutexCheck && !wizfrmparampacket.TryAcquireMutex())
         {
-            this.Parameters.StatusMessage = ClientResources.GetAnotherInstanceRunningText();
+            this.Parameters.StatusMessage = ClientResources.MULTIPLE_INSTANCES_ERROR;
             ButtonEventRouter.ButtonClickArgs clickArgs = default(ButtonEventRouter.ButtonClickArgs);
-            clickArgs.Sender = this;
+            clickArgs.Source = this;
             // Each pass shows a modal dialog with a Retry button. A failed retry waits 500 ms
             // before showing it again. Closing the dialog leaves the loop with DialogResult Abort,
             // and the rest of the constructor is skipped.
@@ -135,7 +135,7 @@ internal partial class LicensingWizardBase : Form
         // Abort.
         base.DialogResult = DialogResult.Ignore;
         this.Parameters.CurrentIcon = this.pbIcon.Image;
-        this.Parameters.DefaultIcon = ClientResources.GetDefaultIcon();
+        this.Parameters.DefaultIcon = ClientResources.Exclam;
         // Releases the mutex however the form closes, including the title-bar close button.
         base.Closed += new EventHandler(this.WizardForm_Closed);
     }
@@ -273,7 +273,7 @@ internal partial class LicensingWizardBase : Form
             {
                 base.Icon = null;
             }
-            this.Text = this.Parameters.Substitutions.LookupString(this.StrGetTitle());
+            this.Text = this.Parameters.Substitutions.Substitute(this.StrGetTitle());
         }
     }
 
@@ -329,7 +329,7 @@ internal partial class LicensingWizardBase : Form
     internal static void ShowOkDialog(object objCustomParam1, WizardParameters wizfrmparampacket)
     {
         ButtonEventRouter.ButtonClickArgs clickArgs = default(ButtonEventRouter.ButtonClickArgs);
-        clickArgs.Sender = objCustomParam1;
+        clickArgs.Source = objCustomParam1;
         ActivationPageEvents dlgParamPkt = default(ActivationPageEvents);
         dlgParamPkt.Args = new EventArgs();
         if (okHandler == null)
@@ -339,17 +339,17 @@ internal partial class LicensingWizardBase : Form
         dlgParamPkt.Handler = okHandler;
         dlgParamPkt.Prefix = "OK-";
         dlgParamPkt.Payload = clickArgs;
-        ProductInfo messageInfo = LicenceFactory.ParseLicenceDetails(ClientResources.GetOkDialogCaption(), ClientResources.GetOkDialogText());
+        ProductInfo messageInfo = LicenceFactory.ParseLicenceDetails(ClientResources.LICENSING_REGISTRY_CORRUPTED_DETAIL, ClientResources.LICENSING_REGISTRY_CORRUPTED_TITLE);
         // Clearing the name keeps the product name out of this message.
         messageInfo.ProductName = "";
-        ButtonEventRouter.ButtonConfig button = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.GetButtonId(1), true, true, new EventHandler<EventArgs>(ForwardButtonEvent), "OK", dlgParamPkt, ClientResources.GetOkButtonText());
+        ButtonEventRouter.ButtonConfig button = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ExtraButtonIndex(1), true, true, new EventHandler<EventArgs>(ForwardButtonEvent), "OK", dlgParamPkt, ClientResources.BUTTON_TEXT_OK);
         ActivationContext controlHandler = new ActivationContext(wizfrmparampacket, messageInfo, messageInfo.Logo);
-        DialogForm dialog = new DialogForm(controlHandler, wizfrmparampacket, 2, new ButtonEventRouter.ButtonConfig[]
+        DialogForm dialog = new DialogForm(controlHandler, wizfrmparampacket, DialogForm.DialogContext.Message, new ButtonEventRouter.ButtonConfig[]
         {
             button
         }, new EventHandler<EventArgs>(ForwardButtonEvent), dlgParamPkt, messageInfo.ProductKey);
         // Enables the OK button and makes it the default before the dialog is shown.
-        dialog.GetParams().dlgEventHandler(button.GetButtonId(), true, true);
+        dialog.GetParams().dlgEventHandler(button.ButtonType, true, true);
         dialog.ShowInTaskbar = false;
         dialog.StartPosition = FormStartPosition.CenterParent;
         dialog.ShowDialog(wizfrmparampacket.Owner);
@@ -626,37 +626,37 @@ internal partial class LicensingWizardBase : Form
 
         internal void ApplyButtonValue(ButtonEventRouter.ButtonId clsCloseBtns, object Visible)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, Visible);
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ExecuteCommand(clsCloseBtns, Visible);
         }
 
         internal void EnableButton(ButtonEventRouter.ButtonId clsCloseBtns)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, "EnableButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "EnableButton");
         }
 
         internal void DisableButton(ButtonEventRouter.ButtonId clsCloseBtns)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, "DisableButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "DisableButton");
         }
 
         internal void DefaultButton(ButtonEventRouter.ButtonId clsCloseBtns)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, "DefaultButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "DefaultButton");
         }
 
         internal void NotDefaultButton(ButtonEventRouter.ButtonId clsCloseBtns)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, "NotDefaultButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "NotDefaultButton");
         }
 
         internal void ShowButton(ButtonEventRouter.ButtonId clsCloseBtns)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, "ShowButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "ShowButton");
         }
 
         internal void HideButton(ButtonEventRouter.ButtonId clsCloseBtns)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.SendCommand(clsCloseBtns, "HideButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "HideButton");
         }
 
         internal void ShowFirstPage()
@@ -669,7 +669,7 @@ internal partial class LicensingWizardBase : Form
             // -1 means there is no page to hide.
             if (iOldPage != -1)
             {
-                this.pages[iOldPage].Buttons.Detach();
+                this.pages[iOldPage].Buttons.DetachClickHandlers();
                 this.pages[iOldPage].Page.Visible = false;
             }
         }
@@ -688,13 +688,13 @@ internal partial class LicensingWizardBase : Form
             try
             {
                 PageRegistration activationPage = this.pages[iNewPage];
-                Control ctlControlPanel = activationPage.Buttons.CreateButtonPanel(this.navigator, this.transitionState);
-                activationPage.Buttons.Attach();
+                Control ctlControlPanel = activationPage.Buttons.BindButtons(this.navigator, this.transitionState);
+                activationPage.Buttons.AttachClickHandlers();
                 Control control = activationPage.Page;
                 if (this.containerForm is Form)
                 {
                     ((Form)this.containerForm).CancelButton = (IButtonControl)activationPage.Buttons.GetCancelButton();
-                    ((Form)this.containerForm).AcceptButton = (IButtonControl)activationPage.Buttons.GetAcceptButton();
+                    ((Form)this.containerForm).AcceptButton = (IButtonControl)activationPage.Buttons.GetDefaultButton();
                 }
                 if (activationPage.IconChanged != null)
                 {
@@ -766,7 +766,7 @@ internal partial class LicensingWizardBase : Form
                 {
                     if (!this.m_dlgAfxProcessEvent("", licenceEvent, true, Invoker))
                     {
-                        throw new ActivationConnectionException(ClientResources.GetActivationFailedText());
+                        throw new ActivationConnectionException(ClientResources.ACTIVATION_PROBLEM);
                     }
                     licenceEvent.SetResponse(null, true);
                     return;
@@ -786,10 +786,10 @@ internal partial class LicensingWizardBase : Form
                         }
                         catch
                         {
-                            throw new ActivationConnectionException(ClientResources.GetInvalidResponseText());
+                            throw new ActivationConnectionException(ClientResources.INVALID_RESPONSE);
                         }
                         Licence.LicenceData current_license_info = new Licence.LicenceData();
-                        if (Licence.TryReadLicenceData(xmlDocument.SelectSingleNode("/"), ref current_license_info))
+                        if (Licence.ReadAcknowledgement(xmlDocument.SelectSingleNode("/"), ref current_license_info))
                         {
                             this.Licence.ApplyLicenceData(current_license_info);
                         }

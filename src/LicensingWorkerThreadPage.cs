@@ -86,7 +86,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 
 		// Subscribed first so the wizard hears button state changes before any listener added
 		// later.
-		m_eventhandlerDisableButtons += this.wizardParams.OnDisableButtons;
+		m_eventhandlerDisableButtons += this.wizardParams.SetButtons;
 		
 		// Built once here because the worker thread passes it to Invoke to get back onto the UI
 		// thread.
@@ -345,12 +345,12 @@ class LicensingWorkerThreadPage : LicensingPageBase
 			m_bCancel = true;
 			ButtonEventRouter.ButtonClickArgs bcp = (ButtonEventRouter.ButtonClickArgs)sender;
 
-			if ((bcp.contextObject is ButtonHandlerInfo) )
+			if ((bcp.Data is ButtonHandlerInfo) )
 			{
-				ButtonHandlerInfo sbcp = (ButtonHandlerInfo)bcp.contextObject;
+				ButtonHandlerInfo sbcp = (ButtonHandlerInfo)bcp.Data;
 				// Forwards the click to the page that registered the button, which may differ from
 				// this page.
-				sbcp.ownerPage.HandleButtons(sbcp,sender,e ,(string)bcp.retVal);
+				sbcp.ownerPage.HandleButtons(sbcp,sender,e ,(string)bcp.Command);
 			}																											   
 		}
     }
@@ -381,7 +381,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 			wizardParams.Owner.Closing += new CancelEventHandler(this.cancelHandler);
 
 			// Re-establish the cancel button as sensible
-			m_eventhandlerDisableButtons(WizardButton.Cancel, true, true);
+			m_eventhandlerDisableButtons(ButtonEventRouter.ButtonId.Cancel, true, true);
 
 			// Do work only once per display
 			if (m_bWorkerThreadActive == false)

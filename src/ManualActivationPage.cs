@@ -56,8 +56,8 @@ internal class ManualActivationPage : LicensingPageBase
 		InitializeComponent();
 		closePageHandler = rmeh;
 		parameters = wizfrmparampacket;
-		saveButton.Text = ClientResources.P();
-		loadButton.Text = ClientResources.K();
+		saveButton.Text = ClientResources.BUTTON_TEXT_SAVE_TO_FILE;
+		loadButton.Text = ClientResources.BUTTON_TEXT_LOAD_FROM_FILE;
 		var d = new LicensingPageBase.TextFileBinding();
 		d.DefaultFileName = ("activation.txt");
 		d.TextProvider = new LicensingPageBase.TextProvider(GetPageIcon);
@@ -75,9 +75,9 @@ internal class ManualActivationPage : LicensingPageBase
 		             new Padding(step1Text.Margin.Left, step1Text.Margin.Top, SystemInformation.VerticalScrollBarWidth,
 		                         step1Text.Margin.Bottom));
 
-		GetHeaderLabel().Text = (parameters.Substitutions.a(ClientResources.y()));
-		parameters.Substitutions.a(ClientResources.w(), ref step1Text);
-		parameters.Substitutions.a(ClientResources.x(), ref step2Text);
+		GetHeaderLabel().Text = (parameters.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_TITLE));
+		parameters.Substitutions.SubstituteToControl(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_STAGE_1_INSTRUCTIONS, ref step1Text);
+		parameters.Substitutions.SubstituteToControl(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_STAGE_2_INSTRUCTIONS, ref step2Text);
 		VisibleChanged +=
 			new EventHandler(OnVisibleChanged);
 		requestTextBox.KeyDown +=
@@ -91,7 +91,7 @@ internal class ManualActivationPage : LicensingPageBase
 
 	internal string GetPageIcon()
 	{
-		return ClientResources.u() + "\r\n\r\n" + requestTextBox.Text;
+		return ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_IN_SAVED_FILE_INSTRUCTIONS + "\r\n\r\n" + requestTextBox.Text;
 	}
 
 	internal void SetLoadText(string text)
@@ -120,7 +120,7 @@ internal class ManualActivationPage : LicensingPageBase
 			else
 			{
 				parameters.Licence.ActivateFromXML(activationResponse, 0);
-				activated = parameters.Licence.ti();
+				activated = parameters.Licence.IsActivated();
 			}
 
 			return activated;
@@ -157,7 +157,7 @@ internal class ManualActivationPage : LicensingPageBase
 	}
 
 	/// <summary>
-	/// Only the Next command of this page is handled. clickArgs.b is replaced with the bool result
+	/// Only the Next command of this page is handled. clickArgs.Data is replaced with the bool result
 	/// before the original handler is called.
 	/// </summary>
 	internal static void OnCommandClicked(object sender, EventArgs args)
@@ -165,13 +165,13 @@ internal class ManualActivationPage : LicensingPageBase
 		if (sender is ButtonEventRouter.ButtonClickArgs)
 		{
 			var clickArgs = (ButtonEventRouter.ButtonClickArgs)sender;
-			if ((string)clickArgs.a == "ActivationPageManualActivation-Next" && clickArgs.b is PageCommandContext)
+			if ((string)clickArgs.Command == "ActivationPageManualActivation-Next" && clickArgs.Data is PageCommandContext)
 			{
-				var context = (PageCommandContext)clickArgs.b;
+				var context = (PageCommandContext)clickArgs.Data;
 				try
 				{
 					var activated = context.page.TryActivate();
-					clickArgs.b = activated;
+					clickArgs.Data = activated;
 					context.clickHandler((object)clickArgs, args);
 				}
 				catch (LicenseStateException)
@@ -187,10 +187,10 @@ internal class ManualActivationPage : LicensingPageBase
 		// the page is visible.
 		if (Visible)
 		{
-			requestTextBox.Text = parameters.Licence.m().TrimEnd(new char[0]);
+			requestTextBox.Text = parameters.Licence.GetActivationRequest().TrimEnd(new char[0]);
 			requestTextBox.ScrollBars = ScrollBars.Vertical;
-			parameters.mr.Invoke(6, true, false);
-			parameters.mr.Invoke(4, true, true);
+			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
+			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Previous, true, true);
 			if (parameters.Owner.Size != new Size(620, 450))
 			{
 				parameters.Owner.Size = (new Size(620, 450));
@@ -200,13 +200,13 @@ internal class ManualActivationPage : LicensingPageBase
 			// Button 5 is enabled only once reply text is present.
 			if (responseTextBox.Text != "")
 			{
-				parameters.mr.Invoke(5, true, true);
-				parameters.mr.Invoke(6, true, false);
+				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, true, true);
+				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 			}
 			else
 			{
-				parameters.mr.Invoke(5, false, false);
-				parameters.mr.Invoke(6, true, true);
+				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, false, false);
+				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, true);
 			}
 
 			parameters.Owner.Closing += new CancelEventHandler(OnOwnerClosing);
@@ -221,7 +221,7 @@ internal class ManualActivationPage : LicensingPageBase
 	{
 		CancelEventArgs e = args;
 		var source = new ButtonEventRouter.ButtonClickArgs();
-		source.c = this;
+		source.Source = this;
 
 		// Closing is cancelled by default. Only the WarnUser-Exit choice in the modal dialog
 		// clears Cancel before ShowDialog returns.
@@ -232,7 +232,7 @@ internal class ManualActivationPage : LicensingPageBase
 		               {
 		               	if (sourceq is ButtonEventRouter.ButtonClickArgs)
 		               	{
-		               		if ((string)((ButtonEventRouter.ButtonClickArgs)sourceq).a == "WarnUser-Exit")
+		               		if ((string)((ButtonEventRouter.ButtonClickArgs)sourceq).Command == "WarnUser-Exit")
 		               		{
 		               			e.Cancel = false;
 		               		}
@@ -241,13 +241,13 @@ internal class ManualActivationPage : LicensingPageBase
 		pageParam.Prefix = "WarnUser-";
 		pageParam.Payload = source;
 
-		var info = LicenceFactory.ParseLicenceDetails(ClientResources.z(), ClientResources.v());
-		var navSpec1 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.a(1), true, true, LicensingWizardBase.ForwardButtonEvent, "Exit", pageParam, ClientResources.I());
-		var navSpec2 = new ButtonEventRouter.ButtonConfig(6, true, true, LicensingWizardBase.ForwardButtonEvent, "Cancel", pageParam);
+		var info = LicenceFactory.ParseLicenceDetails(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_WARN_USER, ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_PAGE_CLOSING_WARNING_TITLE);
+		var navSpec1 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ExtraButtonIndex(1), true, true, LicensingWizardBase.ForwardButtonEvent, "Exit", pageParam, ClientResources.BUTTON_TEXT_EXIT_ACTIVATION);
+		var navSpec2 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, true, LicensingWizardBase.ForwardButtonEvent, "Cancel", pageParam);
 
-		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Logo), parameters, 2, new[] {navSpec2, navSpec1},
+		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Logo), parameters, DialogForm.DialogContext.Message, new[] {navSpec2, navSpec1},
 		      LicensingWizardBase.ForwardButtonEvent, pageParam, info.ProductKey);
-		dialog.a().mr.Invoke(navSpec2.a(), true, true);
+		dialog.GetParams().dlgEventHandler.Invoke(navSpec2.ButtonType, true, true);
 		dialog.ShowInTaskbar = false;
 		dialog.StartPosition = FormStartPosition.CenterParent;
 		dialog.ShowDialog(parameters.Owner);
@@ -257,14 +257,14 @@ internal class ManualActivationPage : LicensingPageBase
 	{
 		if (responseTextBox.Text != "")
 		{
-			parameters.mr.Invoke(6, true, false);
+			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 			// Parsing also fills activationResponse. Button 5 is enabled only if the text parses.
-			parameters.mr.Invoke(5, Licence.a(responseTextBox.Text, out activationResponse), true);
+			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, Licence.TryParseResponse(responseTextBox.Text, out activationResponse), true);
 		}
 		else
 		{
-			parameters.mr.Invoke(5, false, false);
-			parameters.mr.Invoke(6, true, false);
+			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, false, false);
+			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 		}
 	}
 
@@ -330,7 +330,7 @@ internal class ManualActivationPage : LicensingPageBase
 		step1Text.Location = new Point(3, 3);
 		step1Text.Margin = new Padding(3, 3, 37, 3);
 		step1Text.Name = ("m_rtlManualActivationStep1");
-		step1Text.a(
+		step1Text.SetRtf(
 			("{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r\n\\viewkind4\\uc1\\pard\\f0\\fs17\\par\r\n}\r\n"));
 
 		step1Text.Size = (new Size(258, 60));
@@ -361,7 +361,7 @@ internal class ManualActivationPage : LicensingPageBase
 		savePanel.TabIndex = 31;
 		saveButton.BackColor = SystemColors.Control;
 		saveButton.FlatAppearance.BorderColor = SystemColors.Control;
-		saveButton.Image = (ClientResources.c());
+		saveButton.Image = (ClientResources.SaveButtonImage);
 		saveButton.ImageAlign = ContentAlignment.MiddleLeft;
 		saveButton.Location = new Point(0, 3);
 		saveButton.Name = ("m_btnSaveToFile");
@@ -377,7 +377,7 @@ internal class ManualActivationPage : LicensingPageBase
 		loadPanel.Size = new Size(200, 33);
 		loadPanel.TabIndex = 33;
 		loadButton.BackColor = SystemColors.Control;
-		loadButton.Image = (ClientResources.b());
+		loadButton.Image = (ClientResources.LoadButtonImage);
 		loadButton.ImageAlign = ContentAlignment.MiddleLeft;
 		loadButton.Location = new Point(0, 3);
 		loadButton.Name = ("m_btnLoadFromFile");
@@ -407,7 +407,7 @@ internal class ManualActivationPage : LicensingPageBase
 		step2Text.Location = new Point(311, 3);
 		step2Text.Margin = new Padding(3, 3, 37, 3);
 		step2Text.Name = ("m_rtlManualActivationStep2");
-		step2Text.a(
+		step2Text.SetRtf(
 			("{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang2057{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\r\n\\viewkind4\\uc1\\pard\\f0\\fs17\\par\r\n}\r\n"));
 
 		step2Text.Size = (new Size(258, 60));

@@ -22,7 +22,7 @@ partial class RtfTextBox
 
     private void InitializeComponent()
     {
-        this.m_lblText = new ah();
+        this.m_lblText = new RichTextBox();
         this.SuspendLayout();
         this.m_lblText.BackColor = Color.White;
         this.m_lblText.BorderStyle = BorderStyle.None;

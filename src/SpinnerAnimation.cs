@@ -36,40 +36,40 @@ class SpinnerAnimation : IDisposable
 			switch (i)
 			{
 				case 0:
-					source = ClientResources.cell00001;
+					source = ClientResources.Spinner0;
 					break;
 				case 1:
-					source = ClientResources.cell00002;
+					source = ClientResources.Spinner1;
 					break;
 				case 2:
-					source = ClientResources.cell00003;
+					source = ClientResources.Spinner2;
 					break;
 				case 3:
-					source = ClientResources.cell00004;
+					source = ClientResources.Spinner3;
 					break;
 				case 4:
-					source = ClientResources.cell00005;
+					source = ClientResources.Spinner4;
 					break;
 				case 5:
-					source = ClientResources.cell00006;
+					source = ClientResources.Spinner5;
 					break;
 				case 6:
-					source = ClientResources.cell00007;
+					source = ClientResources.Spinner6;
 					break;
 				case 7:
-					source = ClientResources.cell00008;
+					source = ClientResources.Spinner7;
 					break;
 				case 8:
-					source = ClientResources.cell00009;
+					source = ClientResources.Spinner8;
 					break;
 				case 9:
-					source = ClientResources.cell00010;
+					source = ClientResources.Spinner9;
 					break;
 				case 10:
-					source = ClientResources.cell00011;
+					source = ClientResources.Spinner10;
 					break;
 				case 11:
-					source = ClientResources.cell00012;
+					source = ClientResources.Spinner11;
 					break;
 			}
 
@@ -125,6 +125,15 @@ class SpinnerAnimation : IDisposable
 		m_blRedraw = true;
 		Region region = GetRegionForWindow(window);
 		region.Union(rectangle);
+	}
+
+	/// <summary>
+	/// Go back to the first frame.
+	/// </summary>
+	public void Reset()
+	{
+		lock (this)
+			m_iCurrentFrame = 0;
 	}
 
 	/// <summary>

@@ -186,7 +186,7 @@ internal static class WmiMachineHash
 		}
 		catch
 		{
-			throw new ActivationConnectionException(ClientResources.Error_MisshapenActivation);
+			throw new ActivationConnectionException(ClientResources.RESPONSE_WRONG_FORMAT);
 		}
 
 		Licence.LicenceData ah = new Licence.LicenceData();
