@@ -114,7 +114,9 @@ internal static class Ui
         {
             return false;
         }
-        button.PerformClick();
+        // Clicked after the timer's tick, so a modal dialog that the click opens does not hold
+        // the tick up.
+        button.BeginInvoke((MethodInvoker)button.PerformClick);
         return true;
     }
 
