@@ -173,7 +173,7 @@ class DeactivationDialog : LicensingWizardBase
 						{
 							bool val = (bool)bcp.Data;
 							// On success the wizard moves to the completion page; on failure it
-							// runs the shared "ad-" step with the summary text.
+							// shows the shared "ad-" step, whose Close comes back here as "ad-LicDlgClose".
 							if (val == true)
 							{
 								bcp.Owner.GoToPage(2);

@@ -31,8 +31,10 @@ internal class DialogForm : LicensingWizardBase
         this.formText = strFormText ?? "";
         this.buttons = Array.ConvertAll(buttonsCollection, b => new ButtonEventRouter.ButtonConfig(b.ButtonType, b.Enabled, b.Visible, new EventHandler<EventArgs>(this.OnDialogButton), b.ObjCustomisableDataCmd, b.ObjCustomisableData, b.Text));
         base.Name = "DialogForm" + ct;
+        // The page's own height, before the wizard's content panel sizes it.
+        int iPageHeight = this.page.GetHeight();
         this.ConfigurePages();
-        base.ClientSize = new Size(base.ClientSize.Width, this.page.GetHeight() + this.GetButtonsHeight());
+        base.ClientSize = new Size(base.ClientSize.Width, iPageHeight + this.GetButtonsHeight());
         // The first button is the default one.
         this.Parameters.SetButtons(this.buttons[0].ButtonType, true, true);
         base.FormClosing += new FormClosingEventHandler(this.OnDialogClosing);
