@@ -50,15 +50,6 @@ class IntroPage : LicensingPageBase
 		}
 	}
 
-	protected override void Dispose(bool disposing)
-	{
-		if (disposing && components != null)
-		{
-			components.Dispose();
-		}
-		base.Dispose(disposing);
-	}
-
 	private void InitializeComponent()
 	{
 		this.m_tlp3 = new System.Windows.Forms.TableLayoutPanel();
@@ -123,7 +114,6 @@ class IntroPage : LicensingPageBase
 		this.ResumeLayout(false);
 	}
 
-	private System.ComponentModel.IContainer components = null;
 	private TableLayoutPanel m_tlp3;
 	private Label m_lblDescription;
 	private Label m_lblSerialNumber;
