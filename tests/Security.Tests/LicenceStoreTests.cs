@@ -60,6 +60,14 @@ public class LicenceStoreTests
     }
 
     [Fact]
+    public void GetMachineHashGivesAKeyForThisMachineOnly()
+    {
+        Assert.True(LicenseHelper.IsValidKey(WmiMachineHash.GetMachineHash(Environment.MachineName)));
+        LicensingException unreachable = Assert.Throws<LicensingException>(() => WmiMachineHash.GetMachineHash("other-host.example.test"));
+        Assert.StartsWith("Cannot get Machine Hash via WMI", unreachable.Message);
+    }
+
+    [Fact]
     public void UnregisterLicenceSubKeysClearsOnlyInvalidEntries()
     {
         string key;
