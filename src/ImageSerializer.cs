@@ -151,7 +151,7 @@ class ImageSerializer
         bmp.Palette = bmpPal;
 
         //load the image data
-        BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, bmp.PixelFormat);
+        BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, bmp.PixelFormat);
 
         if (bmpData == null)
         {
@@ -164,9 +164,11 @@ class ImageSerializer
         }
 
 
-        int numbytes = bmp.Width * bmp.Height * bytesPerPixel;
+        int rowbytes = bmp.Width * bytesPerPixel;
+        int numbytes = rowbytes * bmp.Height;
 
-        byte[] result = new byte[numbytes];
+        // whole 3-byte blocks: the last block may run past the pixel data
+        byte[] result = new byte[(numbytes + 2) / 3 * 3];
         int i = 0;
         for (int byteIndex = 0; byteIndex < numbytes; )
         {
@@ -181,7 +183,9 @@ class ImageSerializer
                 byteIndex += 3;
             }
         }
-        System.Runtime.InteropServices.Marshal.Copy(result, 0, bmpData.Scan0, result.Length);
+        // row by row, as each row of the bitmap starts at a multiple of the stride
+        for (int y = 0; y < bmp.Height; y++)
+            System.Runtime.InteropServices.Marshal.Copy(result, y * rowbytes, bmpData.Scan0 + y * bmpData.Stride, rowbytes);
         bmp.UnlockBits(bmpData);
         return bmp;
     }
@@ -219,11 +223,16 @@ class ImageSerializer
         int bytesPerPixel = getPixelFormatSize(bmp.PixelFormat);
         if (bytesPerPixel == -1)
         {
+            bmp.UnlockBits(imgData);
             return;
         }
-        int numbytes = bmp.Width * bmp.Height * bytesPerPixel;
-        byte[] encoded = new byte[numbytes];
-        System.Runtime.InteropServices.Marshal.Copy(scanIter, encoded, 0, numbytes);
+        int rowbytes = bmp.Width * bytesPerPixel;
+        int numbytes = rowbytes * bmp.Height;
+        // whole 3-byte blocks: the last block is padded with zeros
+        byte[] encoded = new byte[(numbytes + 2) / 3 * 3];
+        // row by row, leaving out the padding at the end of each row of the stride
+        for (int y = 0; y < bmp.Height; y++)
+            System.Runtime.InteropServices.Marshal.Copy(scanIter + y * imgData.Stride, encoded, y * rowbytes, rowbytes);
 
         int currentEncodedBlock = -1; //this is the current 3-byte block - used to detect a repetition of a block
 

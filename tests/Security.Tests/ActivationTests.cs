@@ -1,4 +1,7 @@
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 public class ActivationTests
@@ -93,5 +96,34 @@ public class ActivationTests
                 () => Ui.Click(Ui.Form<DialogForm>(), "Exit")));
         }
         Assert.Contains("<serialnumber>" + Serial + "</serialnumber>", request);
+    }
+
+    /// <summary>
+    /// The pixel data of a server's error-report icon, as ImageSerializer writes it: 3-byte
+    /// blocks, each followed by its count of repeats.
+    /// </summary>
+    [Fact]
+    public void ErrorReportIconIsWrittenInWholeBlocksOfItsPixels()
+    {
+        string ImageData(int width, int height, PixelFormat format)
+        {
+            Bitmap icon = new Bitmap(width, height, format);
+            for (int x = 0; x < width; x++)
+                for (int y = 0; y < height; y++)
+                    icon.SetPixel(x, y, Color.FromArgb(200, 10, 20, 30));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(ImageSerializer.ToXml(icon, "IMAGE_ICON"));
+            return doc.SelectSingleNode("//ImageData").InnerText;
+        }
+
+        // The 4 bytes of one 32 bpp pixel: a second block padded with zeros.
+        Assert.Matches(@"^.{6}\[1\].{6}\[1\]$", ImageData(1, 1, PixelFormat.Format32bppArgb));
+        // 24 bpp rows of 9 bytes in a stride of 12: six pixels of one colour, without the padding.
+        Assert.Matches(@"^.{6}\[6\]$", ImageData(3, 2, PixelFormat.Format24bppRgb));
+
+        // A format that it cannot write is left unlocked.
+        Bitmap indexed = new Bitmap(2, 2, PixelFormat.Format8bppIndexed);
+        ImageSerializer.ToXml(indexed, "IMAGE_ICON");
+        indexed.UnlockBits(indexed.LockBits(new Rectangle(0, 0, 2, 2), ImageLockMode.ReadOnly, indexed.PixelFormat));
     }
 }
