@@ -18,7 +18,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 
 	/// <summary>
 	/// Set once the worker has been started for the current display, so showing the page again does
-	/// not start a second thread; CompleteWork clears it.
+	/// not start a second thread; CompleteWork and HandleWorkerError clear it.
 	/// </summary>
 	private bool m_bWorkerThreadActive;    // true after displaying "Please wait..." screen
 
@@ -129,9 +129,16 @@ class LicensingWorkerThreadPage : LicensingPageBase
 			}
 
 			// A two-element payload of an empty message and the licence is read by
-			// DispatchCallback as success.
-			Invoke(statusCallback, new object[] { new object[] { "" ,
-				wizardParams.Licence } });
+			// DispatchCallback as success. The form may already be closed or disposed by then, so
+			// an Invoke failure here is dropped.
+			try
+			{
+				Invoke(statusCallback, new object[] { new object[] { "" ,
+					wizardParams.Licence } });
+			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 		catch (ActivationConnectionException limEx)
 		{
@@ -177,7 +184,13 @@ class LicensingWorkerThreadPage : LicensingPageBase
 		{
 			// A one-element payload holding the exception takes the error path in DispatchCallback
 			// instead of CompleteWork, and no minimum display time is applied.
-			Invoke(statusCallback, new object[] { new object[] { genericEx } });
+			try
+			{
+				Invoke(statusCallback, new object[] { new object[] { genericEx } });
+			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 	}
 
@@ -261,6 +274,9 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	// HandleWorkerError - Called when the worker thread failed with an exception
 	internal void HandleWorkerError(LicensingBaseException a_blexException)
 	{
+		// Cleared as in CompleteWork, so a later display of the page can start a new worker.
+		m_bWorkerThreadActive = false;
+
 		// A LicenseStateException also shows the OK dialog before the listeners are told the work
 		// was cancelled.
 		if (a_blexException is LicenseStateException)

@@ -56,8 +56,10 @@ class ReliableTimer : IDisposable
 				if (cMillisecondsRemaining == 0)
 					break;
 
-				// sleep, then check that the timer has not been stopped meanwhile
-				Thread.Sleep(cMillisecondsRemaining);
+				// sleep, woken early when the delay is changed, then check that the timer has not
+				// been stopped meanwhile
+				if (m_areWakeSignal.WaitOne(cMillisecondsRemaining))
+					continue;
 
 				if (GetDelay() > 0)
 					TriggerTimer();
@@ -67,11 +69,13 @@ class ReliableTimer : IDisposable
 
 	private void TriggerTimer()
 	{
-		if (Trigger != null)
+		// a copy, as another thread may remove the last listener meanwhile
+		System.EventHandler trigger = Trigger;
+		if (trigger != null)
 		{
 			try
 			{
-				Trigger(this, EventArgs.Empty);
+				trigger(this, EventArgs.Empty);
 			}
 			catch (ObjectDisposedException)
 			{
@@ -128,8 +132,7 @@ class ReliableTimer : IDisposable
 			m_cMillisecondsRemaining = cMillisecondsRemaining;
 
 		// if the timer has expired, because the count down to expiration
-		// is 0 - resignal the clock...
-		if (cPreviousMillisecondsRemaining == 0 && cMillisecondsRemaining != 0)
-			m_areWakeSignal.Set();
+		// is 0 - resignal the clock; else wake it, so that it starts the new count down
+		m_areWakeSignal.Set();
 	}
 }

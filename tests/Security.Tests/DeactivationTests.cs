@@ -175,4 +175,70 @@ public class DeactivationTests
             Assert.Equal(productCount, page.GetProductList().Items.Count);
         });
     }
+
+    /// <summary>
+    /// The deactivating page on its own form: work that failed runs again when the page is shown
+    /// again, and work that ends after the form was disposed ends quietly, as it does or fails.
+    /// </summary>
+    [Fact]
+    public void DeactivatingPageRunsAgainAfterAFailureAndOutlivesItsForm()
+    {
+        Ui.Run(() =>
+        {
+            int runs = 0, cancelled = 0;
+            LicensingWizardBase.WizardParameters parameters = new LicensingWizardBase.WizardParameters(new Licence(), "ZalriLio", false);
+            parameters.Substitutions = new TextSubstitutor(new Dictionary<string, object>());
+            parameters.EvaluateCallback = (licence, context) => { runs++; throw new LicensingBaseException("refused"); };
+            parameters.Owner = new Form();
+            DeactivatingPage page = new DeactivatingPage(parameters, (s, e) => cancelled += e.Cancelled ? 1 : 0, null);
+            parameters.Owner.Controls.Add(page);
+            parameters.Owner.Show();
+            page.Visible = true;
+            bool Waited(System.Func<bool> done)
+            {
+                for (System.DateTime limit = System.DateTime.Now.AddSeconds(10); !done() && System.DateTime.Now < limit; Thread.Sleep(20))
+                    Application.DoEvents();
+                return done();
+            }
+            Assert.True(Waited(() => cancelled == 1), "the first run");
+            page.Visible = false;
+            page.Visible = true;
+            Assert.True(Waited(() => runs == 2 && cancelled == 2), "the run after the failure");
+            page.Visible = false;
+            parameters.Owner.Dispose();
+
+            foreach (LicenceUpdateCallback work in new LicenceUpdateCallback[] { (licence, context) => { }, parameters.EvaluateCallback })
+            {
+                parameters.EvaluateCallback = work;
+                System.Exception error = null;
+                Thread worker = new Thread(() =>
+                {
+                    try { typeof(LicensingWorkerThreadPage).GetMethod("OnDoWork", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, null); }
+                    catch (System.Exception e) { error = e; }
+                });
+                worker.Start();
+                worker.Join();
+                Assert.Null(error);
+            }
+        });
+    }
+
+    /// <summary>
+    /// The timer of the deactivating page's spinner: a shorter delay, set while it waits out a
+    /// long one, takes effect at once.
+    /// </summary>
+    [Fact]
+    public void SpinnerTimerTakesANewDelayAtOnce()
+    {
+        using (ReliableTimer timer = new ReliableTimer())
+        using (ManualResetEvent ticked = new ManualResetEvent(false))
+        {
+            timer.AddTickHandler((s, e) => ticked.Set());
+            timer.SetDelay(30000);
+            Thread.Sleep(100);
+            timer.SetDelay(50);
+            Assert.True(ticked.WaitOne(5000));
+            timer.SetDelay(0);
+        }
+    }
 }
