@@ -119,7 +119,7 @@ internal partial class ButtonEventRouter {
 
     internal static string CreatePadding(int count) {
         StringBuilder sb = new StringBuilder();
-        for (; count >= 0; count--) {
+        for (; count > 0; count--) {
             sb.Append(' ');
         }
         return sb.ToString();

@@ -175,6 +175,7 @@ class LicensingPageBase : UserControl
 					MessageBox.Show(String.Format(ClientResources.CANT_READ_FILE, str), ClientResources.CANT_READ_FILE_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 				}
 			}
+			objDialog.Dispose();
 		}
 	} // ImportTextFile.
 
@@ -198,9 +199,6 @@ class LicensingPageBase : UserControl
 			if(objDialog.ShowDialog() == DialogResult.OK)
 			{
 				string str = objDialog.FileName;
-				// The dialog is disposed as soon as the path is known, and only on OK; a cancelled
-				// dialog is never disposed here.
-				objDialog.Dispose();
 				try
 				{
 					using(StreamWriter stream1 = new StreamWriter(str))
@@ -220,6 +218,8 @@ class LicensingPageBase : UserControl
 					MessageBox.Show(String.Format(ClientResources.CANT_SAVE_FILE, str), ClientResources.CANT_SAVE_FILE_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 				}
 			}
+			// Disposed whether the user chose a file or cancelled.
+			objDialog.Dispose();
 		}
 	} // ExportTextFile.
 	#endregion LicensingPageBase_Methods

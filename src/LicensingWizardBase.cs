@@ -309,12 +309,14 @@ internal partial class LicensingWizardBase : Form
 
     protected static bool ShowActivationDialog(WizardParameters wizfrmparampacket, DialogForm.DialogContext ct, LicensingPageBase controlHandler, ButtonEventRouter.ButtonConfig[] buttonsCollection, EventHandler<EventArgs> dlgButtonEvtHandler, ActivationPageEvents dlgParamPkt, string strFormText, bool fShowInTaskbar)
     {
-        DialogResult dialogResult = new DialogForm(controlHandler, wizfrmparampacket, ct, buttonsCollection, dlgButtonEvtHandler, dlgParamPkt, strFormText)
+        using (DialogForm dialog = new DialogForm(controlHandler, wizfrmparampacket, ct, buttonsCollection, dlgButtonEvtHandler, dlgParamPkt, strFormText)
         {
             ShowInTaskbar = fShowInTaskbar,
             StartPosition = (fShowInTaskbar ? FormStartPosition.CenterScreen : FormStartPosition.CenterParent)
-        }.ShowDialog(wizfrmparampacket.Owner);
-        return dialogResult == DialogResult.OK;
+        })
+        {
+            return dialog.ShowDialog(wizfrmparampacket.Owner) == DialogResult.OK;
+        }
     }
 
     protected int GetButtonsHeight()
@@ -353,6 +355,7 @@ internal partial class LicensingWizardBase : Form
         dialog.ShowInTaskbar = false;
         dialog.StartPosition = FormStartPosition.CenterParent;
         dialog.ShowDialog(wizfrmparampacket.Owner);
+        dialog.Dispose();
     }
 
     /// <summary>

@@ -92,6 +92,7 @@ class SpinnerAnimation : IDisposable
 			{
 				if (m_imageFrames[iImage] != null)
 				{
+					m_imageFrames[iImage].Dispose();
 					m_imageFrames[iImage] = null;
 				}
 			}
@@ -122,9 +123,9 @@ class SpinnerAnimation : IDisposable
 	{
 		graphics.DrawImage(CurrentFrame(), rectangle);
 
-		m_blRedraw = true;
 		Region region = GetRegionForWindow(window);
 		region.Union(rectangle);
+		m_blRedraw = true;
 	}
 
 	/// <summary>
@@ -181,7 +182,7 @@ class SpinnerAnimation : IDisposable
 				{
 					// do redraw for window
 					if (window.IsHandleCreated)
-						window.BeginInvoke((MethodInvoker)(() => window.Invalidate(dirtyregion)));
+						window.BeginInvoke((MethodInvoker)(() => { window.Invalidate(dirtyregion); dirtyregion.Dispose(); }));
 				}
 				catch (InvalidOperationException)
 				{
