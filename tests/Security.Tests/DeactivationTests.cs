@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -194,9 +196,9 @@ public class DeactivationTests
             parameters.Owner.Controls.Add(page);
             parameters.Owner.Show();
             page.Visible = true;
-            bool Waited(System.Func<bool> done)
+            bool Waited(Func<bool> done)
             {
-                for (System.DateTime limit = System.DateTime.Now.AddSeconds(10); !done() && System.DateTime.Now < limit; Thread.Sleep(20))
+                for (DateTime limit = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < limit; Thread.Sleep(20))
                     Application.DoEvents();
                 return done();
             }
@@ -210,11 +212,11 @@ public class DeactivationTests
             foreach (LicenceUpdateCallback work in new LicenceUpdateCallback[] { (licence, context) => { }, parameters.EvaluateCallback })
             {
                 parameters.EvaluateCallback = work;
-                System.Exception error = null;
+                Exception error = null;
                 Thread worker = new Thread(() =>
                 {
-                    try { typeof(LicensingWorkerThreadPage).GetMethod("OnDoWork", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, null); }
-                    catch (System.Exception e) { error = e; }
+                    try { typeof(LicensingWorkerThreadPage).GetMethod("OnDoWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null); }
+                    catch (Exception e) { error = e; }
                 });
                 worker.Start();
                 worker.Join();
