@@ -4,7 +4,7 @@ using System.Text;
 
 /// <summary>
 /// Declarations of the native licensing library's entry points; the wrappers are in
-/// LicenseData.xs.cs.
+/// NativeLicenseInterop.Wrappers.cs.
 /// </summary>
 partial class NativeLicenseInterop
 {
