@@ -8,18 +8,18 @@ class ActivationContext : LicensingPageBase {
 	private RtfTextBox m_rtlExplanation;
 	private System.Windows.Forms.TableLayoutPanel m_tlp3;
 
-	internal ActivationContext(LicensingWizardBase.WizardParameters wizfrmparampacket, ProductInfo semErrorMessageFromActivation, Image imgIcon) : base(wizfrmparampacket, imgIcon) {
+	internal ActivationContext(LicensingWizardBase.WizardParameters wizfrmparampacket, ProductInfo errorReport, Image imgIcon) : base(wizfrmparampacket, imgIcon) {
 		this.InitializeComponent();
 		
-		m_strHelp = semErrorMessageFromActivation.Version;
+		m_strHelp = errorReport.HelpUrl;
 
-		if (semErrorMessageFromActivation.ProductName == "") {
+		if (errorReport.Title == "") {
 			this.GetHeaderLabel().Visible = false;
 		} else {
-			this.GetHeaderLabel().Text = wizfrmparampacket.Substitutions.Substitute(semErrorMessageFromActivation.ProductName);
+			this.GetHeaderLabel().Text = wizfrmparampacket.Substitutions.Substitute(errorReport.Title);
 		}
 
-		string strDescriptionRtfRaw = wizfrmparampacket.Substitutions.Substitute(semErrorMessageFromActivation.Edition);
+		string strDescriptionRtfRaw = wizfrmparampacket.Substitutions.Substitute(errorReport.Description);
 
 		try {
 			m_rtlExplanation.SetRtf(strDescriptionRtfRaw);

@@ -1,7 +1,7 @@
 using System;
 using ZalriLio.Licensing.Client;
 
-// this class deals with decoding the embedded licence `properties`
+// this class deals with decoding the error reports received from the server
 class LicenceFactory
 {
 	// don't call this constructor
@@ -18,58 +18,55 @@ class LicenceFactory
 	}
 
 	/// <summary>
-	/// uses LicenceParser to decode the embedded 'properties' of a licence
+	/// uses LicenceParser to decode an error report received from the server
 	/// </summary>
 	/// <param name="strEntity">
-	/// Embedded properies of the licence
+	/// The error report, as XML
 	/// </param>
-	/// <param name="strDefaultLicenceName">The product key to store</param>
+	/// <param name="strCaption">The caption of the dialog that shows the report</param>
 	/// <returns>A structure the contains the decoded fields.</returns>
-	internal static ProductInfo ParseLicenceDetails( string strEntity, string strDefaultLicenceName)
+	internal static ProductInfo ParseLicenceDetails( string strEntity, string strCaption)
 	{
-		ProductInfo lb;
-		lb = new ProductInfo();
+		ProductInfo info = new ProductInfo();
 
 		try
 		{
-			LicenceParser rk = new LicenceParser();
-			rk.Load(strEntity);
+			LicenceParser parser = new LicenceParser();
+			parser.Load(strEntity);
 
-			// A null licence type falls back to the default name; the product name and edition
-			// below fall back only when they are empty.
-			if( ( lb.Logo = rk.GetIcon()) == null)
+			// A missing icon falls back to the default one; the title and description below
+			// fall back only when they are empty.
+			if( ( info.Icon = parser.GetIcon()) == null)
 			{
-				lb.Logo = ClientResources.Exclam;
+				info.Icon = ClientResources.Exclam;
 			}
 
-			lb.ProductKey = strDefaultLicenceName;
-			if( ( lb.ProductName = rk.GetTitle()) == "" )
+			info.Caption = strCaption;
+			if( ( info.Title = parser.GetTitle()) == "" )
 			{
-				lb.ProductName =  ClientResources.ERROR_DEFAULT_TITLE;
+				info.Title =  ClientResources.ERROR_DEFAULT_TITLE;
 			}
 
-			// only an explicit "false" counts as false
-			string def = rk.GetManualButtonShow();
-			// Anything other than the exact string "false", including null, marks the licence as a
-			// trial.
-			lb.IsTrial = (def != "false");
+			// only an explicit "false" hides the manual button
+			string show = parser.GetManualButtonShow();
+			info.ShowManualButton = (show != "false");
 
-			if ( ( lb.Edition = rk.GetDescription()) == "")
+			if ( ( info.Description = parser.GetDescription()) == "")
 			{
-				lb.Edition = ClientResources.ERROR_PAGE_DEFAULT_ERROR_DESCRIPTION;
+				info.Description = ClientResources.ERROR_PAGE_DEFAULT_ERROR_DESCRIPTION;
 			}
-			lb.Version = rk.GetHelp();
+			info.HelpUrl = parser.GetHelp();
 		}
 		catch( Exception )
 		{
-			lb.Logo = ClientResources.Exclam;
-			lb.ProductName =  ClientResources.ERROR_DEFAULT_TITLE;
-			lb.ProductKey = strDefaultLicenceName;
-			lb.IsTrial = true;
-			lb.Edition = strEntity;
-			lb.Version = "";
+			info.Icon = ClientResources.Exclam;
+			info.Title =  ClientResources.ERROR_DEFAULT_TITLE;
+			info.Caption = strCaption;
+			info.ShowManualButton = true;
+			info.Description = strEntity;
+			info.HelpUrl = "";
 		}
 
-		return lb;
+		return info;
 	}
 } // class LicenceFactory

@@ -19,14 +19,14 @@ internal partial class LicensingWizardBase
         dlgParamPkt.Payload = objCustomParam1;
         ProductInfo messageInfo = LicenceFactory.ParseLicenceDetails(wizfrmparampacket.StatusMessage, wizfrmparampacket.Substitutions.Substitute(ClientResources.PROBLEM_ENCOUNTERED));
         List<ButtonEventRouter.ButtonConfig> buttonsCollection = new List<ButtonEventRouter.ButtonConfig>(2);
-        // IsTrial carries the report's ManualButton flag: the report can withhold the extra button.
-        if (buttons != ButtonEventRouter.ButtonId.None && messageInfo.IsTrial)
+        // The report's ManualButton flag can withhold the extra button.
+        if (buttons != ButtonEventRouter.ButtonId.None && messageInfo.ShowManualButton)
         {
             buttonsCollection.Add(new ButtonEventRouter.ButtonConfig(buttons, true, true, new EventHandler<EventArgs>(ForwardButtonEvent), strDefButtonId, dlgParamPkt));
         }
         buttonsCollection.Add(new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, true, new EventHandler<EventArgs>(ForwardButtonEvent), "LicDlgClose", dlgParamPkt, ClientResources.BUTTON_TEXT_CLOSE));
-        ActivationContext controlHandler = new ActivationContext(wizfrmparampacket, messageInfo, messageInfo.Logo);
-        ShowActivationDialog(wizfrmparampacket, (DialogForm.DialogContext)iContext, controlHandler, buttonsCollection.ToArray(), new EventHandler<EventArgs>(ForwardButtonEvent), dlgParamPkt, messageInfo.ProductKey, fShowInTaskbar);
+        ActivationContext controlHandler = new ActivationContext(wizfrmparampacket, messageInfo, messageInfo.Icon);
+        ShowActivationDialog(wizfrmparampacket, (DialogForm.DialogContext)iContext, controlHandler, buttonsCollection.ToArray(), new EventHandler<EventArgs>(ForwardButtonEvent), dlgParamPkt, messageInfo.Caption, fShowInTaskbar);
     }
 
     internal partial class PageNavigationException

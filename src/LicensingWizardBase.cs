@@ -342,14 +342,14 @@ internal partial class LicensingWizardBase : Form
         dlgParamPkt.Prefix = "OK-";
         dlgParamPkt.Payload = clickArgs;
         ProductInfo messageInfo = LicenceFactory.ParseLicenceDetails(ClientResources.LICENSING_REGISTRY_CORRUPTED_DETAIL, ClientResources.LICENSING_REGISTRY_CORRUPTED_TITLE);
-        // Clearing the name keeps the product name out of this message.
-        messageInfo.ProductName = "";
+        // An empty title hides the header of this message.
+        messageInfo.Title = "";
         ButtonEventRouter.ButtonConfig button = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ExtraButtonIndex(1), true, true, new EventHandler<EventArgs>(ForwardButtonEvent), "OK", dlgParamPkt, ClientResources.BUTTON_TEXT_OK);
-        ActivationContext controlHandler = new ActivationContext(wizfrmparampacket, messageInfo, messageInfo.Logo);
+        ActivationContext controlHandler = new ActivationContext(wizfrmparampacket, messageInfo, messageInfo.Icon);
         DialogForm dialog = new DialogForm(controlHandler, wizfrmparampacket, DialogForm.DialogContext.Message, new ButtonEventRouter.ButtonConfig[]
         {
             button
-        }, new EventHandler<EventArgs>(ForwardButtonEvent), dlgParamPkt, messageInfo.ProductKey);
+        }, new EventHandler<EventArgs>(ForwardButtonEvent), dlgParamPkt, messageInfo.Caption);
         // Enables the OK button and makes it the default before the dialog is shown.
         dialog.GetParams().dlgEventHandler(button.ButtonType, true, true);
         dialog.ShowInTaskbar = false;

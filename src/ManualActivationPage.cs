@@ -245,8 +245,8 @@ internal class ManualActivationPage : LicensingPageBase
 		var navSpec1 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ExtraButtonIndex(1), true, true, LicensingWizardBase.ForwardButtonEvent, "Exit", pageParam, ClientResources.BUTTON_TEXT_EXIT_ACTIVATION);
 		var navSpec2 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, true, LicensingWizardBase.ForwardButtonEvent, "Cancel", pageParam);
 
-		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Logo), parameters, DialogForm.DialogContext.Message, new[] {navSpec2, navSpec1},
-		      LicensingWizardBase.ForwardButtonEvent, pageParam, info.ProductKey);
+		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Icon), parameters, DialogForm.DialogContext.Message, new[] {navSpec2, navSpec1},
+		      LicensingWizardBase.ForwardButtonEvent, pageParam, info.Caption);
 		dialog.GetParams().dlgEventHandler.Invoke(navSpec2.ButtonType, true, true);
 		dialog.ShowInTaskbar = false;
 		dialog.StartPosition = FormStartPosition.CenterParent;
