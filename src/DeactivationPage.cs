@@ -89,7 +89,7 @@ internal class DeactivationPage : SuccessPageBase
 
 			if (selection.SerialProducts != null)
 			{
-				RtfTextBox information = this.GetPageIcon();
+				RtfTextBox information = this.GetProductsText();
 				string serialNumber = "";
 
 				foreach (string key in selection.SerialProducts.Keys)

@@ -338,10 +338,9 @@ class SuccessPageBase : LicensingPageBase
 	{ }
 
 	/// <summary>
-	/// This hides the base GetPageIcon; callers holding a SuccessPageBase get the products text
-	/// box, not the header image.
+	/// The text above the product list.
 	/// </summary>
-	internal new RtfTextBox GetPageIcon()
+	internal RtfTextBox GetProductsText()
 	{
 		return m_lblActionProducts;
 	}
@@ -553,22 +552,22 @@ class SuccessPage : SuccessPageBase
 		{
 			if (boolSeveralOrganizations)
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_TRIAL_PLURAL);
+				GetProductsText().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_TRIAL_PLURAL);
 			}
 			else
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_TRIAL_SINGULAR);
+				GetProductsText().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_TRIAL_SINGULAR);
 			}
 		}
 		else
 		{
 			if (boolSeveralOrganizations)
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_PLURAL);
+				GetProductsText().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_PLURAL);
 			}
 			else
 			{
-				GetPageIcon().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_SINGULAR);
+				GetProductsText().Text = WizardParams.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_ACTIVATION_SUCCESS_PRODUCTS_ACTIVATED_SINGULAR);
 			}
 		}
 	} // PopulateListView.

@@ -409,7 +409,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 				// the HandleCreated handler.
 				if (Handle == IntPtr.Zero)
 				{
-					HandleCreated += new EventHandler(ExportTextFile);
+					HandleCreated += new EventHandler(StartWorkerOnHandleCreated);
 				}
 				else
 				{
@@ -450,7 +450,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	/// </summary>
 	/// <param name="sender"></param>
 	/// <param name="e"></param>
-	internal void ExportTextFile(object sender, EventArgs e)
+	internal void StartWorkerOnHandleCreated(object sender, EventArgs e)
 	{
 		// Guarded on visibility and on the active flag, so a handle created while the page is
 		// hidden, or after work has started, does not start another thread.

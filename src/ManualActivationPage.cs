@@ -50,32 +50,32 @@ internal class ManualActivationPage : LicensingPageBase
 
 	private RtfTextBox step2Text;
 
-	internal ManualActivationPage(LicensingWizardBase.WizardParameters wizfrmparampacket, ActivationWizard.ClosePageHandler rmeh, Image imgIcon)
+	internal ManualActivationPage(LicensingWizardBase.WizardParameters wizfrmparampacket, ActivationWizard.ClosePageHandler closeHandler, Image imgIcon)
 		: base(wizfrmparampacket, imgIcon)
 	{
 		InitializeComponent();
-		closePageHandler = rmeh;
+		closePageHandler = closeHandler;
 		parameters = wizfrmparampacket;
 		saveButton.Text = ClientResources.BUTTON_TEXT_SAVE_TO_FILE;
 		loadButton.Text = ClientResources.BUTTON_TEXT_LOAD_FROM_FILE;
-		var d = new LicensingPageBase.TextFileBinding();
-		d.DefaultFileName = ("activation.txt");
-		d.TextProvider = new LicensingPageBase.TextProvider(GetPageIcon);
-		saveButton.Tag = (d);
-		saveButton.Click += (new EventHandler(ExportTextFile));
-		var d2 = new LicensingPageBase.TextFileBinding();
-		d2.DefaultFileName = ("activation.txt");
-		d2.TextReceiver = new LicensingPageBase.TextReceiver(SetLoadText);
-		loadButton.Tag = (d2);
-		loadButton.Click += (new EventHandler(LicensingPageBase.ImportTextFile));
-		requestTextBox.Text = ("");
+		var saveBinding = new LicensingPageBase.TextFileBinding();
+		saveBinding.DefaultFileName = "activation.txt";
+		saveBinding.TextProvider = new LicensingPageBase.TextProvider(GetRequestText);
+		saveButton.Tag = saveBinding;
+		saveButton.Click += new EventHandler(ExportTextFile);
+		var loadBinding = new LicensingPageBase.TextFileBinding();
+		loadBinding.DefaultFileName = "activation.txt";
+		loadBinding.TextReceiver = new LicensingPageBase.TextReceiver(SetLoadText);
+		loadButton.Tag = loadBinding;
+		loadButton.Click += new EventHandler(LicensingPageBase.ImportTextFile);
+		requestTextBox.Text = "";
 		// The right margin is set to the scrollbar width, so the RTF text does not run under a
 		// vertical scrollbar.
 		step2Text.Margin = (step1Text.Margin =
 		             new Padding(step1Text.Margin.Left, step1Text.Margin.Top, SystemInformation.VerticalScrollBarWidth,
 		                         step1Text.Margin.Bottom));
 
-		GetHeaderLabel().Text = (parameters.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_TITLE));
+		GetHeaderLabel().Text = parameters.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_TITLE);
 		parameters.Substitutions.SubstituteToControl(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_STAGE_1_INSTRUCTIONS, ref step1Text);
 		parameters.Substitutions.SubstituteToControl(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_STAGE_2_INSTRUCTIONS, ref step2Text);
 		VisibleChanged +=
@@ -89,7 +89,7 @@ internal class ManualActivationPage : LicensingPageBase
 		Visible = false;
 	}
 
-	internal string GetPageIcon()
+	internal string GetRequestText()
 	{
 		return ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_IN_SAVED_FILE_INSTRUCTIONS + "\r\n\r\n" + requestTextBox.Text;
 	}
@@ -128,7 +128,6 @@ internal class ManualActivationPage : LicensingPageBase
 		catch (LicenseStateException)
 		{
 			LicensingWizardBase.ShowOkDialog(this, parameters);
-			bool activated = false;
 			if (closePageHandler != null)
 			{
 				// The closing handler is removed first, so closing the page does not raise the
@@ -145,14 +144,13 @@ internal class ManualActivationPage : LicensingPageBase
 				throw;
 			}
 
-			return activated;
+			return false;
 		}
 		catch (ActivationConnectionException ex)
 		{
 			parameters.StatusMessage = ex.Message;
-			var activated = false;
 
-			return activated;
+			return false;
 		}
 	}
 
@@ -172,7 +170,7 @@ internal class ManualActivationPage : LicensingPageBase
 				{
 					var activated = context.page.TryActivate();
 					clickArgs.Data = activated;
-					context.clickHandler((object)clickArgs, args);
+					context.clickHandler(clickArgs, args);
 				}
 				catch (LicenseStateException)
 				{
@@ -187,17 +185,17 @@ internal class ManualActivationPage : LicensingPageBase
 		// the page is visible.
 		if (Visible)
 		{
-			requestTextBox.Text = parameters.Licence.GetActivationRequest().TrimEnd(new char[0]);
+			requestTextBox.Text = parameters.Licence.GetActivationRequest().TrimEnd();
 			requestTextBox.ScrollBars = ScrollBars.Vertical;
 			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Previous, true, true);
 			if (parameters.Owner.Size != new Size(620, 450))
 			{
-				parameters.Owner.Size = (new Size(620, 450));
+				parameters.Owner.Size = new Size(620, 450);
 				parameters.Owner.ResumeLayout(true);
 			}
 
-			// Button 5 is enabled only once reply text is present.
+			// Activate is enabled only once reply text is present.
 			if (responseTextBox.Text != "")
 			{
 				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, true, true);
@@ -219,35 +217,34 @@ internal class ManualActivationPage : LicensingPageBase
 
 	private void OnOwnerClosing(object sender, CancelEventArgs args)
 	{
-		CancelEventArgs e = args;
-		var source = new ButtonEventRouter.ButtonClickArgs();
-		source.Source = this;
+		var clickArgs = new ButtonEventRouter.ButtonClickArgs();
+		clickArgs.Source = this;
 
 		// Closing is cancelled by default. Only the WarnUser-Exit choice in the modal dialog
 		// clears Cancel before ShowDialog returns.
-		e.Cancel = true;
+		args.Cancel = true;
 		var pageParam = new LicensingWizardBase.ActivationPageEvents();
 		pageParam.Args = new EventArgs();
-		pageParam.Handler = (object sourceq, EventArgs ea) =>
+		pageParam.Handler = (object source, EventArgs e) =>
 		               {
-		               	if (sourceq is ButtonEventRouter.ButtonClickArgs)
+		               	if (source is ButtonEventRouter.ButtonClickArgs)
 		               	{
-		               		if ((string)((ButtonEventRouter.ButtonClickArgs)sourceq).Command == "WarnUser-Exit")
+		               		if ((string)((ButtonEventRouter.ButtonClickArgs)source).Command == "WarnUser-Exit")
 		               		{
-		               			e.Cancel = false;
+		               			args.Cancel = false;
 		               		}
 		               	}
 		               };
 		pageParam.Prefix = "WarnUser-";
-		pageParam.Payload = source;
+		pageParam.Payload = clickArgs;
 
 		var info = LicenceFactory.ParseLicenceDetails(ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_WARN_USER, ClientResources.ACTIVATION_PAGE_MANUAL_ACTIVATION_PAGE_CLOSING_WARNING_TITLE);
-		var navSpec1 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ExtraButtonIndex(1), true, true, LicensingWizardBase.ForwardButtonEvent, "Exit", pageParam, ClientResources.BUTTON_TEXT_EXIT_ACTIVATION);
-		var navSpec2 = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, true, LicensingWizardBase.ForwardButtonEvent, "Cancel", pageParam);
+		var exitButton = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ExtraButtonIndex(1), true, true, LicensingWizardBase.ForwardButtonEvent, "Exit", pageParam, ClientResources.BUTTON_TEXT_EXIT_ACTIVATION);
+		var cancelButton = new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, true, LicensingWizardBase.ForwardButtonEvent, "Cancel", pageParam);
 
-		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Icon), parameters, DialogForm.DialogContext.Message, new[] {navSpec2, navSpec1},
+		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Icon), parameters, DialogForm.DialogContext.Message, new[] {cancelButton, exitButton},
 		      LicensingWizardBase.ForwardButtonEvent, pageParam, info.Caption);
-		dialog.GetParams().dlgEventHandler.Invoke(navSpec2.ButtonType, true, true);
+		dialog.GetParams().dlgEventHandler.Invoke(cancelButton.ButtonType, true, true);
 		dialog.ShowInTaskbar = false;
 		dialog.StartPosition = FormStartPosition.CenterParent;
 		dialog.ShowDialog(parameters.Owner);
@@ -258,7 +255,7 @@ internal class ManualActivationPage : LicensingPageBase
 		if (responseTextBox.Text != "")
 		{
 			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
-			// Parsing also fills activationResponse. Button 5 is enabled only if the text parses.
+			// Parsing also fills activationResponse. Activate is enabled only if the text parses.
 			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, Licence.TryParseResponse(responseTextBox.Text, out activationResponse), true);
 		}
 		else

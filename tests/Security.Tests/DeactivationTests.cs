@@ -173,7 +173,7 @@ public class DeactivationTests
             DeactivationPage page = new DeactivationPage(parameters, (s, e) => e.SerialProducts = new Dictionary<string, IList<Licence.LicenceFeature>> { { WidgetSerial, products } }, null);
             page.Visible = true;
             Assert.Equal("Deactivation complete", page.GetHeaderLabel().Text);
-            Assert.StartsWith(expected, page.GetPageIcon().Text);
+            Assert.StartsWith(expected, page.GetProductsText().Text);
             Assert.Equal(productCount, page.GetProductList().Items.Count);
         });
     }
