@@ -14,9 +14,9 @@ internal class ActivationWizard : LicensingWizardBase
     }
 
     /// <summary>
-    /// With this overload, responses go through the delafx callback; see WizardParameters.Process.
+    /// With this overload, responses go through the parseResponse callback; see WizardParameters.Process.
     /// </summary>
-    internal ActivationWizard(Licence licence, ParseLicenceResponse delafx, object objContext, Icon icon) : base(delafx, objContext, licence, licence.GetProductName(), true, icon)
+    internal ActivationWizard(Licence licence, ParseLicenceResponse parseResponse, object objContext, Icon icon) : base(parseResponse, objContext, licence, licence.GetProductName(), true, icon)
     {
         this.InitializeWizard();
     }

@@ -27,7 +27,7 @@ class DeactivatingPage : LicensingWorkerThreadPage
 	{
 		// Runs on the worker thread; exceptions from the callback are caught and sorted by
 		// OnDoWork.
-		wizardParams.EvaluateCallback.Invoke(wizardParams.Licence, wizardParams.Context);
+		wizardParams.UpdateCallback.Invoke(wizardParams.Licence, wizardParams.Context);
 	} // internal override void DoWork()
 
 	internal override void HandleButtons(ButtonHandlerInfo hcp, object source, EventArgs e, String strCmd)

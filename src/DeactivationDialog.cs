@@ -27,11 +27,11 @@ class DeactivationDialog : LicensingWizardBase
 	}
 
 	internal DeactivationDialog(Licence licence
-		, LicenceUpdateCallback deldwd, RegisteredProductsCallback delgsnd
+		, LicenceUpdateCallback updateCallback, RegisteredProductsCallback productsCallback
 		, object objContext
 		, System.Drawing.Icon icon
 		)
-		: base(deldwd, delgsnd, objContext, licence,
+		: base(updateCallback, productsCallback, objContext, licence,
 			ClientResources.ZALRILIO, false, icon)
 	{
 		if (DialogResult != DialogResult.Abort)

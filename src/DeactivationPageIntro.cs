@@ -142,7 +142,7 @@ class DeactivationPageIntro : LicensingPageBase
 
 		IDictionary<string, IList<Licence.LicenceFeature>> syncedview;
 		
-		m_wizfrmparampacket.NotifyCallback.Invoke(userGivenCriteria, out syncedview, m_wizfrmparampacket.Context);
+		m_wizfrmparampacket.ProductsCallback.Invoke(userGivenCriteria, out syncedview, m_wizfrmparampacket.Context);
 
 		// If we do have data then list it on the page
 

@@ -22,7 +22,7 @@ internal class DialogForm : LicensingWizardBase
     private readonly string formText;
     private bool fButtonPressed;
 
-    internal DialogForm(LicensingPageBase controlHandler, WizardParameters wizfrmparampacket, DialogContext ct, ButtonEventRouter.ButtonConfig[] buttonsCollection, EventHandler<EventArgs> dlgButtonEvtHandler, ActivationPageEvents dlgParamPkt, string strFormText)
+    internal DialogForm(LicensingPageBase controlHandler, WizardParameters wizfrmparampacket, DialogContext context, ButtonEventRouter.ButtonConfig[] buttonsCollection, EventHandler<EventArgs> dlgButtonEvtHandler, ActivationPageEvents dlgParamPkt, string strFormText)
         : base(new WizardParameters(wizfrmparampacket), false, null)
     {
         this.page = controlHandler;
@@ -30,7 +30,7 @@ internal class DialogForm : LicensingWizardBase
         this.paramPacket = dlgParamPkt;
         this.formText = strFormText ?? "";
         this.buttons = Array.ConvertAll(buttonsCollection, b => new ButtonEventRouter.ButtonConfig(b.ButtonType, b.Enabled, b.Visible, new EventHandler<EventArgs>(this.OnDialogButton), b.ObjCustomisableDataCmd, b.ObjCustomisableData, b.Text));
-        base.Name = "DialogForm" + ct;
+        base.Name = "DialogForm" + context;
         // The page's own height, before the wizard's content panel sizes it.
         int iPageHeight = this.page.GetHeight();
         this.ConfigurePages();

@@ -10,13 +10,13 @@ internal partial class LicensingWizardBase
     /// allows it) and a close button. The buttons' commands come back to eh with the prefix, as
     /// "&lt;prefix&gt;&lt;strDefButtonId&gt;" and "&lt;prefix&gt;LicDlgClose".
     /// </summary>
-    internal static void ShowStepDialog(WizardParameters wizfrmparampacket, int iContext, object objCustomParam1, string strMsgPrefix, EventArgs e, ButtonEventRouter.ButtonId buttons, string strDefButtonId, WizardEventHandler eh, bool fShowInTaskbar)
+    internal static void ShowStepDialog(WizardParameters wizfrmparampacket, int iContext, object payload, string strMsgPrefix, EventArgs e, ButtonEventRouter.ButtonId buttons, string strDefButtonId, WizardEventHandler eh, bool fShowInTaskbar)
     {
         ActivationPageEvents dlgParamPkt = default(ActivationPageEvents);
         dlgParamPkt.Args = e;
         dlgParamPkt.Handler = eh;
         dlgParamPkt.Prefix = strMsgPrefix;
-        dlgParamPkt.Payload = objCustomParam1;
+        dlgParamPkt.Payload = payload;
         ProductInfo messageInfo = LicenceFactory.ParseLicenceDetails(wizfrmparampacket.StatusMessage, wizfrmparampacket.Substitutions.Substitute(ClientResources.PROBLEM_ENCOUNTERED));
         List<ButtonEventRouter.ButtonConfig> buttonsCollection = new List<ButtonEventRouter.ButtonConfig>(2);
         // The report's ManualButton flag can withhold the extra button.
@@ -45,13 +45,13 @@ internal partial class LicensingWizardBase
         /// <summary>
         /// Set by the wizard form that owns these parameters to its SetButtonState.
         /// </summary>
-        internal LicensingPageBase.ButtonStateHandler dlgEventHandler;
+        internal LicensingPageBase.ButtonStateHandler ButtonStateHandler;
 
         internal void SetButtons(ButtonEventRouter.ButtonId buttonId, bool fButtonAvailable, bool fProvideDefault)
         {
-            if (this.dlgEventHandler != null)
+            if (this.ButtonStateHandler != null)
             {
-                this.dlgEventHandler(buttonId, fButtonAvailable, fProvideDefault);
+                this.ButtonStateHandler(buttonId, fButtonAvailable, fProvideDefault);
             }
         }
     }

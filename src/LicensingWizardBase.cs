@@ -20,7 +20,7 @@ internal partial class LicensingWizardBase : Form
     protected PageHandler PageController;
     protected WizardParameters Parameters;
     /// <summary>
-    /// Set only by EventHandlerForDlg when a retry of the instance mutex succeeds; it ends the wait
+    /// Set only by OnInstanceDialogButton when a retry of the instance mutex succeeds; it ends the wait
     /// loop in the constructor.
     /// </summary>
     private bool fRetrySucceeded;
@@ -65,17 +65,16 @@ internal partial class LicensingWizardBase : Form
     /// Handles buttons on the "another instance running" dialog. Commands come in with the "mxc-"
     /// prefix that ForwardButtonEvent adds.
     /// </summary>
-    private void EventHandlerForDlg(object sender, EventArgs e)
+    private void OnInstanceDialogButton(object sender, EventArgs e)
     {
         if (sender is ButtonEventRouter.ButtonClickArgs)
         {
             ButtonEventRouter.ButtonClickArgs clickArgs = (ButtonEventRouter.ButtonClickArgs)sender;
             if ((string)clickArgs.Command == "mxc-Retry")
             {
-                WizardParameters parameters = this.Parameters;
                 // On success the mutex is held by Parameters and released when the form closes or
                 // the wizard finishes.
-                if (parameters.TryAcquireMutex())
+                if (this.Parameters.TryAcquireMutex())
                 {
                     this.fRetrySucceeded = true;
                     return;
@@ -100,7 +99,7 @@ internal partial class LicensingWizardBase : Form
         this.Parameters = wizfrmparampacket;
         // Pages enable and disable buttons through this delegate, so it must be set before any
         // page is built.
-        this.Parameters.dlgEventHandler = this.SetButtonState;
+        this.Parameters.ButtonStateHandler = this.SetButtonState;
         // Dialogs opened later use this form as their owner so they stay centred on it and modal
         // to it.
         this.Parameters.Owner = this;
@@ -118,7 +117,7 @@ internal partial class LicensingWizardBase : Form
             // and the rest of the constructor is skipped.
             do
             {
-                this.RunWizardStep(clickArgs, "mxc-", new EventArgs(), ButtonEventRouter.ButtonId.Retry, "Retry", new WizardEventHandler(this.EventHandlerForDlg));
+                this.RunWizardStep(clickArgs, "mxc-", new EventArgs(), ButtonEventRouter.ButtonId.Retry, "Retry", new WizardEventHandler(this.OnInstanceDialogButton));
                 if (this.fCloseRequested)
                 {
                     base.DialogResult = DialogResult.Abort;
@@ -175,12 +174,12 @@ internal partial class LicensingWizardBase : Form
     {
         if (icon == null)
         {
-            ShellFileInfo j = default(ShellFileInfo);
-            uint cbFileInfo = (uint)Marshal.SizeOf(j);
+            ShellFileInfo fileInfo = default(ShellFileInfo);
+            uint cbFileInfo = (uint)Marshal.SizeOf(fileInfo);
             // The flag value 256 asks the shell for the icon handle, which fills IconHandle.
-            if (ShellInterop.SHGetFileInfo(Application.ExecutablePath, 0u, ref j, cbFileInfo, 256u) != 0)
+            if (ShellInterop.SHGetFileInfo(Application.ExecutablePath, 0u, ref fileInfo, cbFileInfo, 256u) != 0)
             {
-                Icon icon2 = Icon.FromHandle(j.IconHandle);
+                Icon icon2 = Icon.FromHandle(fileInfo.IconHandle);
                 base.Icon = icon2;
                 this.pbIcon.Image = icon2.ToBitmap();
                 return;
@@ -192,25 +191,25 @@ internal partial class LicensingWizardBase : Form
         }
     }
 
-    protected void RunWizardStep(object objCustomParam1, string strMsgPrefix, EventArgs e, ButtonEventRouter.ButtonId buttons, string strDefButtonId, WizardEventHandler eh)
+    protected void RunWizardStep(object payload, string strMsgPrefix, EventArgs e, ButtonEventRouter.ButtonId buttons, string strDefButtonId, WizardEventHandler eh)
     {
-        this.RunWizardStepFull(objCustomParam1, strMsgPrefix, e, buttons, strDefButtonId, eh, false);
+        this.RunWizardStepFull(payload, strMsgPrefix, e, buttons, strDefButtonId, eh, false);
     }
 
-    protected void RunWizardStepFull(object objCustomParam1, string strMsgPrefix, EventArgs e, ButtonEventRouter.ButtonId buttons, string strDefButtonId, WizardEventHandler eh, bool fUpdateText)
+    protected void RunWizardStepFull(object payload, string strMsgPrefix, EventArgs e, ButtonEventRouter.ButtonId buttons, string strDefButtonId, WizardEventHandler eh, bool fUpdateText)
     {
-        ShowStepDialog(this.Parameters, 0, objCustomParam1, strMsgPrefix, e, buttons, strDefButtonId, eh, fUpdateText);
+        ShowStepDialog(this.Parameters, 0, payload, strMsgPrefix, e, buttons, strDefButtonId, eh, fUpdateText);
     }
 
     protected LicensingWizardBase(Licence licence, string strProductName, bool fActivation, Icon icon) : this(new WizardParameters(licence, strProductName, fActivation), icon)
     {
     }
 
-    protected LicensingWizardBase(ParseLicenceResponse delafx, object objContext, Licence licence, string strProductName, bool fActivation, Icon icon) : this(new WizardParameters(licence, strProductName, fActivation, delafx, objContext), icon)
+    protected LicensingWizardBase(ParseLicenceResponse parseResponse, object objContext, Licence licence, string strProductName, bool fActivation, Icon icon) : this(new WizardParameters(licence, strProductName, fActivation, parseResponse, objContext), icon)
     {
     }
 
-    protected LicensingWizardBase(LicenceUpdateCallback deldwd, RegisteredProductsCallback delgsnd, object objContext, Licence licence, string strProductName, bool fActivation, Icon icon) : this(new WizardParameters(licence, strProductName, fActivation, deldwd, delgsnd, objContext), icon)
+    protected LicensingWizardBase(LicenceUpdateCallback updateCallback, RegisteredProductsCallback productsCallback, object objContext, Licence licence, string strProductName, bool fActivation, Icon icon) : this(new WizardParameters(licence, strProductName, fActivation, updateCallback, productsCallback, objContext), icon)
     {
     }
 
@@ -285,31 +284,31 @@ internal partial class LicensingWizardBase : Form
     /// When a button is enabled, it is made the default only if fProvideDefault is set; otherwise
     /// its default status is cleared. Calls made before pages exist are ignored.
     /// </summary>
-    protected void SetButtonState(ButtonEventRouter.ButtonId cu, bool fButtonAvailable, bool fProvideDefault)
+    protected void SetButtonState(ButtonEventRouter.ButtonId buttonId, bool fButtonAvailable, bool fProvideDefault)
     {
         if (this.PageController != null)
         {
             if (fButtonAvailable)
             {
-                this.PageController.EnableButton(cu);
+                this.PageController.EnableButton(buttonId);
                 if (fProvideDefault)
                 {
-                    this.PageController.DefaultButton(cu);
+                    this.PageController.DefaultButton(buttonId);
                     return;
                 }
-                this.PageController.NotDefaultButton(cu);
+                this.PageController.NotDefaultButton(buttonId);
                 return;
             }
             else
             {
-                this.PageController.DisableButton(cu);
+                this.PageController.DisableButton(buttonId);
             }
         }
     }
 
-    protected static bool ShowActivationDialog(WizardParameters wizfrmparampacket, DialogForm.DialogContext ct, LicensingPageBase controlHandler, ButtonEventRouter.ButtonConfig[] buttonsCollection, EventHandler<EventArgs> dlgButtonEvtHandler, ActivationPageEvents dlgParamPkt, string strFormText, bool fShowInTaskbar)
+    protected static bool ShowActivationDialog(WizardParameters wizfrmparampacket, DialogForm.DialogContext context, LicensingPageBase controlHandler, ButtonEventRouter.ButtonConfig[] buttonsCollection, EventHandler<EventArgs> dlgButtonEvtHandler, ActivationPageEvents dlgParamPkt, string strFormText, bool fShowInTaskbar)
     {
-        using (DialogForm dialog = new DialogForm(controlHandler, wizfrmparampacket, ct, buttonsCollection, dlgButtonEvtHandler, dlgParamPkt, strFormText)
+        using (DialogForm dialog = new DialogForm(controlHandler, wizfrmparampacket, context, buttonsCollection, dlgButtonEvtHandler, dlgParamPkt, strFormText)
         {
             ShowInTaskbar = fShowInTaskbar,
             StartPosition = (fShowInTaskbar ? FormStartPosition.CenterScreen : FormStartPosition.CenterParent)
@@ -328,15 +327,15 @@ internal partial class LicensingWizardBase : Form
     /// Shows a modal message with a single OK button. Its click goes through ForwardButtonEvent as
     /// "OK-OK" to a handler that does nothing; the dialog closes through its own button setup.
     /// </summary>
-    internal static void ShowOkDialog(object objCustomParam1, WizardParameters wizfrmparampacket)
+    internal static void ShowOkDialog(object payload, WizardParameters wizfrmparampacket)
     {
         ButtonEventRouter.ButtonClickArgs clickArgs = default(ButtonEventRouter.ButtonClickArgs);
-        clickArgs.Source = objCustomParam1;
+        clickArgs.Source = payload;
         ActivationPageEvents dlgParamPkt = default(ActivationPageEvents);
         dlgParamPkt.Args = new EventArgs();
         if (okHandler == null)
         {
-            okHandler = new WizardEventHandler(VotingBuddy);
+            okHandler = new WizardEventHandler(IgnoreButtonEvent);
         }
         dlgParamPkt.Handler = okHandler;
         dlgParamPkt.Prefix = "OK-";
@@ -351,7 +350,7 @@ internal partial class LicensingWizardBase : Form
             button
         }, new EventHandler<EventArgs>(ForwardButtonEvent), dlgParamPkt, messageInfo.Caption);
         // Enables the OK button and makes it the default before the dialog is shown.
-        dialog.GetParams().dlgEventHandler(button.ButtonType, true, true);
+        dialog.GetParams().ButtonStateHandler(button.ButtonType, true, true);
         dialog.ShowInTaskbar = false;
         dialog.StartPosition = FormStartPosition.CenterParent;
         dialog.ShowDialog(wizfrmparampacket.Owner);
@@ -472,7 +471,7 @@ internal partial class LicensingWizardBase : Form
         this.ResumeLayout(false);
     }
 
-    private static void VotingBuddy(object source, EventArgs e)
+    private static void IgnoreButtonEvent(object source, EventArgs e)
     {
     }
 
@@ -509,9 +508,9 @@ internal partial class LicensingWizardBase : Form
 
     internal partial class PageNavigationException : Exception
     {
-        internal PageNavigationException(PageNavigationKind ps)
+        internal PageNavigationException(PageNavigationKind kind)
         {
-            this.kind = ps;
+            this.kind = kind;
         }
 
         internal PageNavigationKind GetErrorKind()
@@ -530,11 +529,11 @@ internal partial class LicensingWizardBase : Form
         private readonly int maxPage;
         private readonly IPageHost host;
 
-        internal PageNavigator(IPageHost sp, int iCurPage, int iMaxPage)
+        internal PageNavigator(IPageHost host, int iCurPage, int iMaxPage)
         {
             this.currentPage = iCurPage;
             this.maxPage = iMaxPage;
-            this.host = sp;
+            this.host = host;
         }
 
         internal int GetCurrentPage()
@@ -587,11 +586,11 @@ internal partial class LicensingWizardBase : Form
         internal ButtonEventRouter Buttons;
         internal EventHandler<IconChangedEventArgs> IconChanged;
 
-        internal PageRegistration(EventHandler<IconChangedEventArgs> ehChangeIcon, LicensingPageBase apb, ButtonEventRouter bm)
+        internal PageRegistration(EventHandler<IconChangedEventArgs> iconChanged, LicensingPageBase page, ButtonEventRouter buttons)
         {
-            this.IconChanged = ehChangeIcon;
-            this.Page = apb;
-            this.Buttons = bm;
+            this.IconChanged = iconChanged;
+            this.Page = page;
+            this.Buttons = buttons;
         }
     }
 
@@ -627,39 +626,39 @@ internal partial class LicensingWizardBase : Form
             this.navigator = new PageNavigator(this, 0, this.pages.Length);
         }
 
-        internal void ApplyButtonValue(ButtonEventRouter.ButtonId clsCloseBtns, object Visible)
+        internal void ApplyButtonValue(ButtonEventRouter.ButtonId buttonId, object value)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ExecuteCommand(clsCloseBtns, Visible);
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ExecuteCommand(buttonId, value);
         }
 
-        internal void EnableButton(ButtonEventRouter.ButtonId clsCloseBtns)
+        internal void EnableButton(ButtonEventRouter.ButtonId buttonId)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "EnableButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(buttonId, "EnableButton");
         }
 
-        internal void DisableButton(ButtonEventRouter.ButtonId clsCloseBtns)
+        internal void DisableButton(ButtonEventRouter.ButtonId buttonId)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "DisableButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(buttonId, "DisableButton");
         }
 
-        internal void DefaultButton(ButtonEventRouter.ButtonId clsCloseBtns)
+        internal void DefaultButton(ButtonEventRouter.ButtonId buttonId)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "DefaultButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(buttonId, "DefaultButton");
         }
 
-        internal void NotDefaultButton(ButtonEventRouter.ButtonId clsCloseBtns)
+        internal void NotDefaultButton(ButtonEventRouter.ButtonId buttonId)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "NotDefaultButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(buttonId, "NotDefaultButton");
         }
 
-        internal void ShowButton(ButtonEventRouter.ButtonId clsCloseBtns)
+        internal void ShowButton(ButtonEventRouter.ButtonId buttonId)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "ShowButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(buttonId, "ShowButton");
         }
 
-        internal void HideButton(ButtonEventRouter.ButtonId clsCloseBtns)
+        internal void HideButton(ButtonEventRouter.ButtonId buttonId)
         {
-            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(clsCloseBtns, "HideButton");
+            this.pages[this.navigator.GetCurrentPage()].Buttons.ApplyButtonAction(buttonId, "HideButton");
         }
 
         internal void ShowFirstPage()
@@ -696,8 +695,8 @@ internal partial class LicensingWizardBase : Form
                 Control control = activationPage.Page;
                 if (this.containerForm is Form)
                 {
-                    ((Form)this.containerForm).CancelButton = (IButtonControl)activationPage.Buttons.GetCancelButton();
-                    ((Form)this.containerForm).AcceptButton = (IButtonControl)activationPage.Buttons.GetDefaultButton();
+                    ((Form)this.containerForm).CancelButton = activationPage.Buttons.GetCancelButton();
+                    ((Form)this.containerForm).AcceptButton = activationPage.Buttons.GetDefaultButton();
                 }
                 if (activationPage.IconChanged != null)
                 {
@@ -741,13 +740,13 @@ internal partial class LicensingWizardBase : Form
         internal Image CurrentIcon;
         internal bool ActivateNow;
         internal object Context;
-        internal LicenceUpdateCallback EvaluateCallback;
-        internal RegisteredProductsCallback NotifyCallback;
-        private ParseLicenceResponse m_dlgAfxProcessEvent;
+        internal LicenceUpdateCallback UpdateCallback;
+        internal RegisteredProductsCallback ProductsCallback;
+        private ParseLicenceResponse m_parseResponse;
 
         internal ParseLicenceResponse GetCallback()
         {
-            return this.m_dlgAfxProcessEvent;
+            return this.m_parseResponse;
         }
 
         /// <summary>
@@ -756,28 +755,28 @@ internal partial class LicensingWizardBase : Form
         /// pending response text and, if accepted, parses it as XML and applies any licence data
         /// found.
         /// </summary>
-        internal void Process(Licence licenceEvent, object Invoker)
+        internal void Process(Licence licence, object context)
         {
-            if (Invoker is WizardParameters)
+            if (context is WizardParameters)
             {
                 this.ReloadLicence();
                 return;
             }
-            if (this.m_dlgAfxProcessEvent != null)
+            if (this.m_parseResponse != null)
             {
-                if (licenceEvent.OnlineMode())
+                if (licence.OnlineMode())
                 {
-                    if (!this.m_dlgAfxProcessEvent("", licenceEvent, true, Invoker))
+                    if (!this.m_parseResponse("", licence, true, context))
                     {
                         throw new ActivationConnectionException(ClientResources.ACTIVATION_PROBLEM);
                     }
-                    licenceEvent.SetResponse(null, true);
+                    licence.SetResponse(null, true);
                     return;
                 }
                 else
                 {
-                    string text = licenceEvent.GetPendingResponse();
-                    if (this.m_dlgAfxProcessEvent(text, licenceEvent, false, Invoker))
+                    string text = licence.GetPendingResponse();
+                    if (this.m_parseResponse(text, licence, false, context))
                     {
                         XmlDocument xmlDocument = new XmlDocument();
                         try
@@ -798,16 +797,16 @@ internal partial class LicensingWizardBase : Form
                         }
                     }
                     // The response is marked processed even when the callback rejects it.
-                    licenceEvent.MarkProcessed(true);
+                    licence.MarkProcessed(true);
                 }
             }
         }
 
-        internal static void Finish(Licence licenceEvent, object Invoker)
+        internal static void Finish(Licence licence, object context)
         {
-            if (Invoker is WizardParameters)
+            if (context is WizardParameters)
             {
-                ((WizardParameters)Invoker).ApplyPendingKeys();
+                ((WizardParameters)context).ApplyPendingKeys();
             }
         }
 
@@ -815,43 +814,43 @@ internal partial class LicensingWizardBase : Form
         /// Without a text or a licence it loads all licences; otherwise it loads only those for the
         /// licence's product key. Callers that are not WizardParameters get null.
         /// </summary>
-        internal static void ResolvePages(string strEntText, out IDictionary<string, IList<Licence.LicenceFeature>> activationKeys, object Invoker)
+        internal static void ListRegisteredProducts(string criteria, out IDictionary<string, IList<Licence.LicenceFeature>> products, object context)
         {
-            if (Invoker is WizardParameters)
+            if (context is WizardParameters)
             {
-                WizardParameters parameters = (WizardParameters)Invoker;
-                if (strEntText == null || parameters.Licence == null)
+                WizardParameters parameters = (WizardParameters)context;
+                if (criteria == null || parameters.Licence == null)
                 {
-                    activationKeys = LicenseHelper.LoadLicenses(true);
+                    products = LicenseHelper.LoadLicenses(true);
                     return;
                 }
-                activationKeys = LicenseHelper.LoadLicenses(parameters.Licence.GetProductKey(), true);
+                products = LicenseHelper.LoadLicenses(parameters.Licence.GetProductKey(), true);
                 return;
             }
             else
             {
-                activationKeys = null;
+                products = null;
             }
         }
 
         /// <summary>
-        /// Context points to the parameters themselves, so Finish and ResolvePages see a
+        /// Context points to the parameters themselves, so Finish and ListRegisteredProducts see a
         /// WizardParameters invoker.
         /// </summary>
-        internal WizardParameters(Licence licence, string strProductName, bool fActivation) : this(licence, strProductName, fActivation, new LicenceUpdateCallback(WizardParameters.Finish), new RegisteredProductsCallback(WizardParameters.ResolvePages), null)
+        internal WizardParameters(Licence licence, string strProductName, bool fActivation) : this(licence, strProductName, fActivation, new LicenceUpdateCallback(WizardParameters.Finish), new RegisteredProductsCallback(WizardParameters.ListRegisteredProducts), null)
         {
             this.Context = this;
         }
 
-        internal WizardParameters(Licence licence, string strProductName, bool fActivation, ParseLicenceResponse delafx, object objContext) : this(licence, strProductName, fActivation, new LicenceUpdateCallback(WizardParameters.Finish), new RegisteredProductsCallback(WizardParameters.ResolvePages), objContext)
+        internal WizardParameters(Licence licence, string strProductName, bool fActivation, ParseLicenceResponse parseResponse, object objContext) : this(licence, strProductName, fActivation, new LicenceUpdateCallback(WizardParameters.Finish), new RegisteredProductsCallback(WizardParameters.ListRegisteredProducts), objContext)
         {
-            this.m_dlgAfxProcessEvent = delafx;
+            this.m_parseResponse = parseResponse;
         }
 
-        internal WizardParameters(Licence licence, string strProductName, bool fActivation, LicenceUpdateCallback deldwd, RegisteredProductsCallback delgsnd, object objContext)
+        internal WizardParameters(Licence licence, string strProductName, bool fActivation, LicenceUpdateCallback updateCallback, RegisteredProductsCallback productsCallback, object objContext)
         {
             this.Licence = licence;
-            this.dlgEventHandler = null;
+            this.ButtonStateHandler = null;
             this.Owner = null;
             this.StatusMessage = "";
             this.Substitutions = null;
@@ -862,9 +861,9 @@ internal partial class LicensingWizardBase : Form
             this.CurrentIcon = null;
             this.ActivateNow = fActivation;
             this.Context = objContext;
-            this.EvaluateCallback = deldwd;
-            this.NotifyCallback = delgsnd;
-            this.m_dlgAfxProcessEvent = null;
+            this.UpdateCallback = updateCallback;
+            this.ProductsCallback = productsCallback;
+            this.m_parseResponse = null;
         }
 
         /// <summary>
@@ -878,31 +877,31 @@ internal partial class LicensingWizardBase : Form
             this.Owner = wizfrmparampacket.Owner;
             this.StatusMessage = wizfrmparampacket.StatusMessage;
             this.ProductName = wizfrmparampacket.ProductName;
-            this.dlgEventHandler = wizfrmparampacket.dlgEventHandler;
+            this.ButtonStateHandler = wizfrmparampacket.ButtonStateHandler;
             this.PendingData = wizfrmparampacket.PendingData;
             this.DefaultIcon = wizfrmparampacket.DefaultIcon;
             this.CurrentIcon = wizfrmparampacket.CurrentIcon;
             this.ActivateNow = wizfrmparampacket.ActivateNow;
             this.Context = wizfrmparampacket.Context;
-            this.EvaluateCallback = wizfrmparampacket.EvaluateCallback;
-            this.NotifyCallback = wizfrmparampacket.NotifyCallback;
-            this.m_dlgAfxProcessEvent = wizfrmparampacket.m_dlgAfxProcessEvent;
+            this.UpdateCallback = wizfrmparampacket.UpdateCallback;
+            this.ProductsCallback = wizfrmparampacket.ProductsCallback;
+            this.m_parseResponse = wizfrmparampacket.m_parseResponse;
             this.InstanceMutex = null;
         }
 
         private void ReloadLicence()
         {
-            Licence rf;
+            Licence licence;
             // Locks the old licence object. The field is swapped inside the lock, so the exit has
             // to use the saved reference.
-            Monitor.Enter(rf = this.Licence);
+            Monitor.Enter(licence = this.Licence);
             try
             {
                 this.Licence = this.Licence.Reload();
             }
             finally
             {
-                Monitor.Exit(rf);
+                Monitor.Exit(licence);
             }
         }
 

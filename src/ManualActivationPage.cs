@@ -187,8 +187,8 @@ internal class ManualActivationPage : LicensingPageBase
 		{
 			requestTextBox.Text = parameters.Licence.GetActivationRequest().TrimEnd();
 			requestTextBox.ScrollBars = ScrollBars.Vertical;
-			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
-			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Previous, true, true);
+			parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
+			parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Previous, true, true);
 			if (parameters.Owner.Size != new Size(620, 450))
 			{
 				parameters.Owner.Size = new Size(620, 450);
@@ -198,13 +198,13 @@ internal class ManualActivationPage : LicensingPageBase
 			// Activate is enabled only once reply text is present.
 			if (responseTextBox.Text != "")
 			{
-				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, true, true);
-				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
+				parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Activate, true, true);
+				parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 			}
 			else
 			{
-				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, false, false);
-				parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, true);
+				parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Activate, false, false);
+				parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, true);
 			}
 
 			parameters.Owner.Closing += new CancelEventHandler(OnOwnerClosing);
@@ -244,7 +244,7 @@ internal class ManualActivationPage : LicensingPageBase
 
 		var dialog = new DialogForm(new ActivationContext(parameters, info, info.Icon), parameters, DialogForm.DialogContext.Message, new[] {cancelButton, exitButton},
 		      LicensingWizardBase.ForwardButtonEvent, pageParam, info.Caption);
-		dialog.GetParams().dlgEventHandler.Invoke(cancelButton.ButtonType, true, true);
+		dialog.GetParams().ButtonStateHandler.Invoke(cancelButton.ButtonType, true, true);
 		dialog.ShowInTaskbar = false;
 		dialog.StartPosition = FormStartPosition.CenterParent;
 		dialog.ShowDialog(parameters.Owner);
@@ -254,14 +254,14 @@ internal class ManualActivationPage : LicensingPageBase
 	{
 		if (responseTextBox.Text != "")
 		{
-			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
+			parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 			// Parsing also fills activationResponse. Activate is enabled only if the text parses.
-			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, Licence.TryParseResponse(responseTextBox.Text, out activationResponse), true);
+			parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Activate, Licence.TryParseResponse(responseTextBox.Text, out activationResponse), true);
 		}
 		else
 		{
-			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Activate, false, false);
-			parameters.dlgEventHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
+			parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Activate, false, false);
+			parameters.ButtonStateHandler.Invoke(ButtonEventRouter.ButtonId.Cancel, true, false);
 		}
 	}
 

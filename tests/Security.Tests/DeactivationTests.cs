@@ -190,7 +190,7 @@ public class DeactivationTests
             int runs = 0, cancelled = 0;
             LicensingWizardBase.WizardParameters parameters = new LicensingWizardBase.WizardParameters(new Licence(), "ZalriLio", false);
             parameters.Substitutions = new TextSubstitutor(new Dictionary<string, object>());
-            parameters.EvaluateCallback = (licence, context) => { runs++; throw new LicensingBaseException("refused"); };
+            parameters.UpdateCallback = (licence, context) => { runs++; throw new LicensingBaseException("refused"); };
             parameters.Owner = new Form();
             DeactivatingPage page = new DeactivatingPage(parameters, (s, e) => cancelled += e.Cancelled ? 1 : 0, null);
             parameters.Owner.Controls.Add(page);
@@ -209,9 +209,9 @@ public class DeactivationTests
             page.Visible = false;
             parameters.Owner.Dispose();
 
-            foreach (LicenceUpdateCallback work in new LicenceUpdateCallback[] { (licence, context) => { }, parameters.EvaluateCallback })
+            foreach (LicenceUpdateCallback work in new LicenceUpdateCallback[] { (licence, context) => { }, parameters.UpdateCallback })
             {
-                parameters.EvaluateCallback = work;
+                parameters.UpdateCallback = work;
                 Exception error = null;
                 Thread worker = new Thread(() =>
                 {
