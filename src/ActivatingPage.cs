@@ -8,8 +8,8 @@ using ZalriLio.Licensing.Client;
 /// </summary>
 class ActivatingPage : LicensingWorkerThreadPage
 {
-	internal ActivatingPage(LicensingWizardBase.WizardParameters wizfrmparampacket, LicensingWorkerEventHandler lwevth, Image imgIcon)
-		: base(wizfrmparampacket, lwevth, imgIcon)
+	internal ActivatingPage(LicensingWizardBase.WizardParameters wizfrmparampacket, LicensingWorkerEventHandler workerEventHandler, Image imgIcon)
+		: base(wizfrmparampacket, workerEventHandler, imgIcon)
 	{
 		TranslateStrings();
 	}
@@ -20,13 +20,13 @@ class ActivatingPage : LicensingWorkerThreadPage
 		wizardParams.Process(wizardParams.Licence, wizardParams.Context);
 	}
 
-	internal override void HandleButtons(ButtonHandlerInfo hcp, object source, EventArgs e, String strCmd)
+	internal override void HandleButtons(ButtonHandlerInfo handlerInfo, object source, EventArgs e, String strCmd)
 	{
 		// Stops the worker before the cancel handler runs, as DeactivatingPage does.
 		if (strCmd == "ActivationPageActivating-Cancel")
 		{
 			this.AbortWorker();
-			hcp.clickHandler(source, e);
+			handlerInfo.clickHandler(source, e);
 		}
 	}
 

@@ -114,11 +114,11 @@ internal class ActivationWizard : LicensingWizardBase
         if (sender is ButtonEventRouter.ButtonClickArgs)
         {
             ButtonEventRouter.ButtonClickArgs clickArgs = (ButtonEventRouter.ButtonClickArgs)sender;
-            string strcmp;
-            if ((strcmp = clickArgs.Command as string) != null)
+            string command;
+            if ((command = clickArgs.Command as string) != null)
             {
                 // The map is built lazily once and then reused by every wizard.
-                if (LookupTables.ResponseCodeMap == null)
+                if (LookupTables.CommandCodeMap == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(15);
                     dictionary.Add("HelpRequested", 0);
@@ -136,12 +136,12 @@ internal class ActivationWizard : LicensingWizardBase
                     dictionary.Add("Cancel", 12);
                     dictionary.Add("INVALID", 13);
                     dictionary.Add("CloseSuccess", 14);
-                    LookupTables.ResponseCodeMap = dictionary;
+                    LookupTables.CommandCodeMap = dictionary;
                 }
-                int num;
-                if (LookupTables.ResponseCodeMap.TryGetValue(strcmp, out num))
+                int code;
+                if (LookupTables.CommandCodeMap.TryGetValue(command, out code))
                 {
-                    switch (num)
+                    switch (code)
                     {
                         case 0:
                             Process.Start("http://www.licensing-help.example/Products/Licensing/v_2/ActivationHelp");

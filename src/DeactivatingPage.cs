@@ -15,8 +15,8 @@ class DeactivatingPage : LicensingWorkerThreadPage
 	// the Thread/Eventhandler approach is used to prevent locking of UI thread
 	// if this occured the UI would look and behave like a locked up/ modal windows UI
 
-	internal DeactivatingPage(LicensingWizardBase.WizardParameters wizfrmparampacket, LicensingWorkerEventHandler lwevth, Image imgIcon)
-		: base(wizfrmparampacket, lwevth, imgIcon)
+	internal DeactivatingPage(LicensingWizardBase.WizardParameters wizfrmparampacket, LicensingWorkerEventHandler workerEventHandler, Image imgIcon)
+		: base(wizfrmparampacket, workerEventHandler, imgIcon)
 	{
 		TranslateStrings();
 	} // internal DeactivatingPage
@@ -30,14 +30,14 @@ class DeactivatingPage : LicensingWorkerThreadPage
 		wizardParams.UpdateCallback.Invoke(wizardParams.Licence, wizardParams.Context);
 	} // internal override void DoWork()
 
-	internal override void HandleButtons(ButtonHandlerInfo hcp, object source, EventArgs e, String strCmd)
+	internal override void HandleButtons(ButtonHandlerInfo handlerInfo, object source, EventArgs e, String strCmd)
 	{
 		// Stops the worker before running the cancel handler, so the deactivation does not keep
 		// running after the wizard responds to the cancel.
 		if (strCmd == "DeactivationPageDeactivating-Cancel")
 		{
 			this.AbortWorker();
-			hcp.clickHandler(source, e);
+			handlerInfo.clickHandler(source, e);
 		}
 	}
 	

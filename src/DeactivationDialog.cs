@@ -57,21 +57,21 @@ class DeactivationDialog : LicensingWizardBase
 	/// </summary>
 	protected override PageHandler PageHandlerConfigure()
 	{
-		DeactivationPageIntro dip = new DeactivationPageIntro(Parameters, Parameters.CurrentIcon);
-		DeactivatingPage dtwp = new DeactivatingPage(Parameters, new LicensingWorkerThreadPage.LicensingWorkerEventHandler(
+		DeactivationPageIntro introPage = new DeactivationPageIntro(Parameters, Parameters.CurrentIcon);
+		DeactivatingPage deactivatingPage = new DeactivatingPage(Parameters, new LicensingWorkerThreadPage.LicensingWorkerEventHandler(
 			OnDeactivatingLicenseEventHandler), Parameters.CurrentIcon);
 
 		// The array will defined the page order
 
 		return new PageHandler(new PageRegistration[] {
-			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon), dip, 
+			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon), introPage, 
 				new ButtonEventRouter(new ButtonEventRouter.ButtonConfig[] {
-					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageIntro-Next", dip),
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageIntro-Next", introPage),
 					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, new EventHandler<EventArgs>(OnButtonClicked), "Cancel")})),
-			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon), dtwp,
+			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon), deactivatingPage,
 				new ButtonEventRouter(new ButtonEventRouter.ButtonConfig[] {
 					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Next, false, new EventHandler<EventArgs>(OnButtonClicked), "DeactivationPageDeactivating-Next"),
-					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, new EventHandler<EventArgs>(dtwp.OnButtonClicked), "DeactivationPageDeactivating-Cancel", new LicensingWorkerThreadPage.ButtonHandlerInfo(new EventHandler<EventArgs>(OnButtonClicked), dtwp))})),
+					new ButtonEventRouter.ButtonConfig(ButtonEventRouter.ButtonId.Cancel, true, new EventHandler<EventArgs>(deactivatingPage.OnButtonClicked), "DeactivationPageDeactivating-Cancel", new LicensingWorkerThreadPage.ButtonHandlerInfo(new EventHandler<EventArgs>(OnButtonClicked), deactivatingPage))})),
 			new PageRegistration(new EventHandler<IconChangedEventArgs>(OnChangeIcon),
 				new DeactivationPage(Parameters, new SelectionChangedHandler(OnDeactivationCompleteEventHandler), Parameters.CurrentIcon),
 				new ButtonEventRouter(new ButtonEventRouter.ButtonConfig[] {
@@ -111,17 +111,17 @@ class DeactivationDialog : LicensingWizardBase
 	{
 		// Joins the serial numbers into a list; for example, three keys A, B and C become "A",
 		// delimiter, "B", the AND text, "C".
-		DeactivationSelection dh = (DeactivationSelection)objContext;
+		DeactivationSelection selection = (DeactivationSelection)objContext;
 		System.Text.StringBuilder sb = new System.Text.StringBuilder("");
 		int count = 0;
-		foreach (String s in dh.SerialProducts.Keys)
+		foreach (String s in selection.SerialProducts.Keys)
 		{
 			sb.Append(s);
-			if (count < dh.SerialProducts.Keys.Count - 2)
+			if (count < selection.SerialProducts.Keys.Count - 2)
 			{
 				sb.Append(ClientResources.SEPARATOR);
 			}
-			else if (count < dh.SerialProducts.Keys.Count - 1)
+			else if (count < selection.SerialProducts.Keys.Count - 1)
 			{
 				sb.Append(ClientResources.PENULTIMATE_ITEM_SEPARATOR);
 			}
@@ -145,10 +145,10 @@ class DeactivationDialog : LicensingWizardBase
 	{
 		if (sender is ButtonEventRouter.ButtonClickArgs)
 		{
-			ButtonEventRouter.ButtonClickArgs bcp = (ButtonEventRouter.ButtonClickArgs)sender;
+			ButtonEventRouter.ButtonClickArgs clickArgs = (ButtonEventRouter.ButtonClickArgs)sender;
 			// Each case matches the command string registered with a button in
 			// PageHandlerConfigure.
-			switch (bcp.Command as string)
+			switch (clickArgs.Command as string)
 			{
 				case "HelpRequested":
 					{
@@ -157,37 +157,37 @@ class DeactivationDialog : LicensingWizardBase
 					}
 				case "DeactivationPageIntro-Next":
 					{
-						if (bcp.Data != null && bcp.Data is DeactivationPageIntro)
+						if (clickArgs.Data != null && clickArgs.Data is DeactivationPageIntro)
 						{
 							//create list of required deactivations
 							m_sNumOfDeactProd = new Dictionary<string, IList<Licence.LicenceFeature>>();
-							((DeactivationPageIntro)bcp.Data).FillSelection(m_sNumOfDeactProd);
+							((DeactivationPageIntro)clickArgs.Data).FillSelection(m_sNumOfDeactProd);
 							Parameters.PendingData = m_sNumOfDeactProd;
-							bcp.Owner.GoToPage(1);
+							clickArgs.Owner.GoToPage(1);
 						}
 						break;
 					}
 				case "DeactivationPageDeactivating-Next":
 					{
-						if (bcp.Data != null && bcp.Data is bool)
+						if (clickArgs.Data != null && clickArgs.Data is bool)
 						{
-							bool val = (bool)bcp.Data;
+							bool val = (bool)clickArgs.Data;
 							// On success the wizard moves to the completion page; on failure it
 							// shows the shared "ad-" step, whose Close comes back here as "ad-LicDlgClose".
 							if (val == true)
 							{
-								bcp.Owner.GoToPage(2);
+								clickArgs.Owner.GoToPage(2);
 							}
 							else
 							{
-								this.RunWizardStep(sender, "ad-", e, (ButtonEventRouter.ButtonId)ushort.MaxValue, "", new WizardEventHandler(OnButtonClicked));
+								this.RunWizardStep(sender, "ad-", e, ButtonEventRouter.ButtonId.None, "", new WizardEventHandler(OnButtonClicked));
 							}
 						}
 						break;
 					}
 				case "ad-LicDlgClose":
 					{
-						bcp.Owner.GoToPage(0);
+						clickArgs.Owner.GoToPage(0);
 						break;
 					}
 				case "DeactivationPageDeactivating-Cancel":

@@ -13,13 +13,13 @@ internal class DeactivationPage : SuccessPageBase
 	private readonly TextSubstitutor substitutor;
 	private DeactivationDialog.SelectionChangedHandler deactivationHandler;
 
-	internal DeactivationPage(LicensingWizardBase.WizardParameters wizfrmparampacket, DeactivationDialog.SelectionChangedHandler acevth, Image imgIcon)
+	internal DeactivationPage(LicensingWizardBase.WizardParameters wizfrmparampacket, DeactivationDialog.SelectionChangedHandler selectionHandler, Image imgIcon)
 		: base(wizfrmparampacket, imgIcon)
 	{
 		substitutor = wizfrmparampacket.Substitutions;
 		// Combined with +=, so handlers added later through AddDeactivationHandler are invoked as
 		// well, in subscription order.
-		deactivationHandler += acevth;
+		deactivationHandler += selectionHandler;
 		this.VisibleChanged += new EventHandler(DeactivationPage_VisibleChanged);
 		// Starting hidden means the first time the page is shown raises VisibleChanged and fills
 		// the texts.

@@ -13,7 +13,7 @@ class DeactivationPageIntro : LicensingPageBase
 {
 	readonly LicensingWizardBase.WizardParameters m_wizfrmparampacket;
 
-	private LicensingPageBase.ButtonStateHandler m_eventhandlerDisableButtons;
+	private LicensingPageBase.ButtonStateHandler m_buttonStateHandlers;
 
 	/// <summary>
 	/// This method Add the handler sent by the parameter to the button state listeners
@@ -21,7 +21,7 @@ class DeactivationPageIntro : LicensingPageBase
 	/// <param name="handler"></param>
 	protected void AddStatusListener(LicensingPageBase.ButtonStateHandler handler)
 	{
-		this.m_eventhandlerDisableButtons += handler;
+		this.m_buttonStateHandlers += handler;
 	}
 
 	/// <summary>
@@ -30,7 +30,7 @@ class DeactivationPageIntro : LicensingPageBase
 	/// <param name="handler"></param>
 	protected void RemoveStatusListener(LicensingPageBase.ButtonStateHandler handler)
 	{
-		this.m_eventhandlerDisableButtons -= handler;
+		this.m_buttonStateHandlers -= handler;
 	}
 
 	// Constructor for the DeactivationPageIntro class
@@ -50,8 +50,8 @@ class DeactivationPageIntro : LicensingPageBase
 		m_wizfrmparampacket = wizfrmparampacket;
 		// We always want to hear about this event first so we can 
 		// sort out the state of the wizard
-		m_eventhandlerDisableButtons += m_wizfrmparampacket.SetButtons;
-		this.VisibleChanged += new EventHandler(this.WizardFormBase_VisibleChanged);
+		m_buttonStateHandlers += m_wizfrmparampacket.SetButtons;
+		this.VisibleChanged += new EventHandler(this.DeactivationPageIntro_VisibleChanged);
 
 		// The listbox holds the serial numbers retrieved from the licence
 		// server so we fill it now
@@ -72,18 +72,18 @@ class DeactivationPageIntro : LicensingPageBase
 
 	void lbSerNum_SelectedIndexChanged(object sender, EventArgs e)
 	{
-		SerialNumberEntry ips = m_lbSerNum.SelectedItem as SerialNumberEntry;
-		if (ips != null)
+		SerialNumberEntry entry = m_lbSerNum.SelectedItem as SerialNumberEntry;
+		if (entry != null)
 		{
 			m_lbProd.Items.Clear();
-			foreach (Licence.LicenceFeature il2 in ips.Products)
+			foreach (Licence.LicenceFeature product in entry.Products)
 			{
-				m_lbProd.Items.Add(il2.ToString());
+				m_lbProd.Items.Add(product.ToString());
 			}
 		}
 
 		// Make sure buttons are sensible
-		m_eventhandlerDisableButtons(ButtonEventRouter.ButtonId.Next, (m_lbSerNum.SelectedItem != null), true);
+		m_buttonStateHandlers(ButtonEventRouter.ButtonId.Next, (m_lbSerNum.SelectedItem != null), true);
 	}
 
 
@@ -92,11 +92,11 @@ class DeactivationPageIntro : LicensingPageBase
 	/// </summary>
 	/// <param name="sender"></param>
 	/// <param name="e"></param>
-	private void WizardFormBase_VisibleChanged(object sender, EventArgs e)
+	private void DeactivationPageIntro_VisibleChanged(object sender, EventArgs e)
 	{
 		if (this.Visible)
 		{
-			m_eventhandlerDisableButtons(ButtonEventRouter.ButtonId.Next, m_lbSerNum.SelectedItem != null, true);
+			m_buttonStateHandlers(ButtonEventRouter.ButtonId.Next, m_lbSerNum.SelectedItem != null, true);
 			// Aligns the products caption with the product list; the 3 is a fixed offset added to
 			// the splitter position and the Panel2 margin and padding.
 			m_rtlProductsDeactivated.Left= 3+this.m_splc.SplitterDistance + this.m_splc.Panel2.Margin.Left + this.m_splc.Panel2.Padding.Left;
@@ -140,22 +140,22 @@ class DeactivationPageIntro : LicensingPageBase
 
 		// Retrieve a list of serial numbers
 
-		IDictionary<string, IList<Licence.LicenceFeature>> syncedview;
+		IDictionary<string, IList<Licence.LicenceFeature>> serialProducts;
 		
-		m_wizfrmparampacket.ProductsCallback.Invoke(userGivenCriteria, out syncedview, m_wizfrmparampacket.Context);
+		m_wizfrmparampacket.ProductsCallback.Invoke(userGivenCriteria, out serialProducts, m_wizfrmparampacket.Context);
 
 		// If we do have data then list it on the page
 
-		if( syncedview != null )
+		if( serialProducts != null )
 		{ 
 			// Populate the listbox with serial numbers
-			foreach (string pstrSerNum in syncedview.Keys)
+			foreach (string serialNumber in serialProducts.Keys)
 			{
 				IList<Licence.LicenceFeature> licences;
 				// Serial numbers with no products are left out of the list.
-				if (syncedview.TryGetValue(pstrSerNum, out licences) && licences.Count > 0)
+				if (serialProducts.TryGetValue(serialNumber, out licences) && licences.Count > 0)
 				{
-					m_lbSerNum.Items.Add(new SerialNumberEntry(pstrSerNum, licences));
+					m_lbSerNum.Items.Add(new SerialNumberEntry(serialNumber, licences));
 				}
 				
 			}
@@ -168,7 +168,7 @@ class DeactivationPageIntro : LicensingPageBase
 				m_lbSerNum.SelectedIndex = 0;
 				lbSerNum_SelectedIndexChanged(m_lbSerNum, new EventArgs());
 			}
-		} // if( syncedview != null )
+		} // if( serialProducts != null )
 	} // private void FillListOfSerNumbers()
 
 	/// <summary>

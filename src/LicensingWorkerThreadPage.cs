@@ -30,7 +30,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 
 	private LicensingWorkerEventHandler m_LicensingWorkerEventHandler;   // pointer to the event handler
 
-	private LicensingPageBase.ButtonStateHandler m_eventhandlerDisableButtons;
+	private LicensingPageBase.ButtonStateHandler m_buttonStateHandlers;
 
 	// the worker thread
 	protected Thread workerThread;
@@ -47,7 +47,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	/// <param name="handler"></param>
 	protected void AddStatusListener(LicensingPageBase.ButtonStateHandler handler)
 	{
-		this.m_eventhandlerDisableButtons += handler;
+		this.m_buttonStateHandlers += handler;
 	}
 	/// <summary>
 	/// This method Remove the handler sent by the parameter from the button state listeners
@@ -55,7 +55,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	/// <param name="handler"></param>
 	protected void RemoveStatusListener(LicensingPageBase.ButtonStateHandler handler)
 	{
-		this.m_eventhandlerDisableButtons -= handler;
+		this.m_buttonStateHandlers -= handler;
 	}
 
 
@@ -69,7 +69,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	// LicensingWorkerThreadPage() - Class' Constructor
 
 	internal LicensingWorkerThreadPage(LicensingWizardBase.WizardParameters wizfrmparampacket
-		, LicensingWorkerEventHandler lwevth, Image imgIcon)
+		, LicensingWorkerEventHandler workerEventHandler, Image imgIcon)
 		: base(wizfrmparampacket, imgIcon)
 	{
 		// Init the "please wait..." screen for rendering in designer mode
@@ -78,7 +78,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 
 		// Store the event handler in member variables and hook up the method to
 		// the VisibleChanged event
-		m_LicensingWorkerEventHandler = lwevth;
+		m_LicensingWorkerEventHandler = workerEventHandler;
 		this.VisibleChanged += new EventHandler(this.OnVisibleChanged);
 
 		wizardParams = wizfrmparampacket;
@@ -86,7 +86,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 
 		// Subscribed first so the wizard hears button state changes before any listener added
 		// later.
-		m_eventhandlerDisableButtons += this.wizardParams.SetButtons;
+		m_buttonStateHandlers += this.wizardParams.SetButtons;
 		
 		// Built once here because the worker thread passes it to Invoke to get back onto the UI
 		// thread.
@@ -236,19 +236,19 @@ class LicensingWorkerThreadPage : LicensingPageBase
 				
 				// check if the exception is derived from the licensing base exception
 
-				Type tobj = a_paramsToSet[0].GetType();
+				Type type = a_paramsToSet[0].GetType();
 				// Walks the base types so that any subclass of LicensingBaseException is accepted,
 				// not only the exact type.
 				bool isDerivedFromBaseException = false;
 
-				while (tobj != null)
+				while (type != null)
 				{
-					if (tobj == typeof(LicensingBaseException))
+					if (type == typeof(LicensingBaseException))
 					{
 						isDerivedFromBaseException = true;
 						break;
 					}
-					tobj = tobj.BaseType;
+					type = type.BaseType;
 				}
 
 				if( isDerivedFromBaseException)
@@ -272,49 +272,49 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	}
 
 	// HandleWorkerError - Called when the worker thread failed with an exception
-	internal void HandleWorkerError(LicensingBaseException a_blexException)
+	internal void HandleWorkerError(LicensingBaseException exception)
 	{
 		// Cleared as in CompleteWork, so a later display of the page can start a new worker.
 		m_bWorkerThreadActive = false;
 
 		// A LicenseStateException also shows the OK dialog before the listeners are told the work
 		// was cancelled.
-		if (a_blexException is LicenseStateException)
+		if (exception is LicenseStateException)
 		{
 			this.RaiseHostEvent();
 		}
 
 		if (m_LicensingWorkerEventHandler != null)
 		{
-			WorkerEventArgs woreArgs = new WorkerEventArgs();
+			WorkerEventArgs workerArgs = new WorkerEventArgs();
 
-			woreArgs.Cancelled = true;
+			workerArgs.Cancelled = true;
 
-			m_LicensingWorkerEventHandler(this, woreArgs);
+			m_LicensingWorkerEventHandler(this, workerArgs);
 		}
 	}
 
-	internal void CompleteWork(string a_pstrSelNewActDeacAPIResult, Licence licence)
+	internal void CompleteWork(string strResult, Licence licence)
 	{
-		WorkerEventArgs woreArgs = new WorkerEventArgs();
+		WorkerEventArgs workerArgs = new WorkerEventArgs();
 
 		// Success means exactly an empty result string; a null string counts as failure.
-		woreArgs.Succeeded = ("" == a_pstrSelNewActDeacAPIResult);
-		woreArgs.Message = a_pstrSelNewActDeacAPIResult;
+		workerArgs.Succeeded = ("" == strResult);
+		workerArgs.Message = strResult;
 
 		// Cleared before the listeners are notified, so a later display of the page can start a
 		// new worker.
 		m_bWorkerThreadActive = false;
 		workerThread = null;
 
-		if (!woreArgs.Succeeded)
+		if (!workerArgs.Succeeded)
 		{
 			SetFailureMessages();
 			m_spinnerControl.Animation.Reset();
 		}
 
 		// Announce the thread has completed
-		OnLicensingWorkerEventHandler(woreArgs);
+		OnLicensingWorkerEventHandler(workerArgs);
 	}
 
 	internal virtual void SetFailureMessages()
@@ -343,7 +343,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 		}
 	}
 
-	internal virtual void HandleButtons(ButtonHandlerInfo hcp, object source, EventArgs e, String strCmd)
+	internal virtual void HandleButtons(ButtonHandlerInfo handlerInfo, object source, EventArgs e, String strCmd)
 	{
 	}
 
@@ -359,14 +359,14 @@ class LicensingWorkerThreadPage : LicensingPageBase
 		if (sender is ButtonEventRouter.ButtonClickArgs)
 		{
 			m_bCancel = true;
-			ButtonEventRouter.ButtonClickArgs bcp = (ButtonEventRouter.ButtonClickArgs)sender;
+			ButtonEventRouter.ButtonClickArgs clickArgs = (ButtonEventRouter.ButtonClickArgs)sender;
 
-			if ((bcp.Data is ButtonHandlerInfo) )
+			if ((clickArgs.Data is ButtonHandlerInfo) )
 			{
-				ButtonHandlerInfo sbcp = (ButtonHandlerInfo)bcp.Data;
+				ButtonHandlerInfo handlerInfo = (ButtonHandlerInfo)clickArgs.Data;
 				// Forwards the click to the page that registered the button, which may differ from
 				// this page.
-				sbcp.ownerPage.HandleButtons(sbcp,sender,e ,(string)bcp.Command);
+				handlerInfo.ownerPage.HandleButtons(handlerInfo,sender,e ,(string)clickArgs.Command);
 			}																											   
 		}
     }
@@ -397,7 +397,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 			wizardParams.Owner.Closing += new CancelEventHandler(this.cancelHandler);
 
 			// Re-establish the cancel button as sensible
-			m_eventhandlerDisableButtons(ButtonEventRouter.ButtonId.Cancel, true, true);
+			m_buttonStateHandlers(ButtonEventRouter.ButtonId.Cancel, true, true);
 
 			// Do work only once per display
 			if (m_bWorkerThreadActive == false)
@@ -660,10 +660,10 @@ class LicensingWorkerThreadPage : LicensingPageBase
 	{
 		internal EventHandler<EventArgs> clickHandler;
 		internal LicensingWorkerThreadPage ownerPage;
-		internal ButtonHandlerInfo(EventHandler<EventArgs> clickHandler, LicensingWorkerThreadPage lwtp)
+		internal ButtonHandlerInfo(EventHandler<EventArgs> clickHandler, LicensingWorkerThreadPage ownerPage)
 		{
 			this.clickHandler = clickHandler;
-			ownerPage = lwtp;
+			this.ownerPage = ownerPage;
 		}
 	}
 

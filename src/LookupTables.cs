@@ -5,5 +5,5 @@ using System.Collections.Generic;
 /// </summary>
 static class LookupTables
 {
-	internal static Dictionary<string, int> ResponseCodeMap;
+	internal static Dictionary<string, int> CommandCodeMap;
 }
