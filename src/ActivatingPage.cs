@@ -35,7 +35,7 @@ class ActivatingPage : LicensingWorkerThreadPage
 	/// </summary>
 	private bool IsTrialExtension()
 	{
-		return wizardParams.Licence.GetProductKey() == LicenseHelper.SpecialSerialNumber;
+		return wizardParams.Licence.GetSerialNumber() == LicenseHelper.SpecialSerialNumber;
 	}
 
 	private void TranslateStrings()

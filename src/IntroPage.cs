@@ -19,7 +19,7 @@ class IntroPage : LicensingPageBase
 		GetHeaderLabel().Text = m_wizfrmparampacket.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_INTRO_HEADER);
 		m_lblDescription.Text = m_wizfrmparampacket.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_INTRO_DESCRIPTION);
 		m_lblSerialNumber.Text = m_wizfrmparampacket.Substitutions.Substitute(ClientResources.ACTIVATION_PAGE_INTRO_SERIAL_NUMBER);
-		m_txtSerialNumber.Text = m_wizfrmparampacket.Licence.GetProductKey() ?? "";
+		m_txtSerialNumber.Text = m_wizfrmparampacket.Licence.GetSerialNumber() ?? "";
 		m_txtSerialNumber.TextChanged += new EventHandler(OnSerialNumberChanged);
 		VisibleChanged += new EventHandler(OnVisibleChanged);
 	}

@@ -87,7 +87,7 @@ internal class Licence
 	/// <summary>
 	/// The serial number this licence works on, or null before one is given.
 	/// </summary>
-	internal string GetProductKey()
+	internal string GetSerialNumber()
 	{
 		return m_serialNumber;
 	}
@@ -268,7 +268,7 @@ internal class Licence
 		{
 			throw new ActivationConnectionException(data.Error);
 		}
-		ProcessActivatnXmlDoc(LastVisitedComponent(), doc, null, iMode != 0);
+		ProcessActivationXmlDoc(GetProductCode(), doc, null, iMode != 0);
 	}
 
 	/// <summary>
@@ -471,7 +471,7 @@ internal class Licence
 	/// Applies a checked response document. An activation is stored, under each product and on the
 	/// product code's entry, unless the host stores it; the component is then told.
 	/// </summary>
-	internal void ProcessActivatnXmlDoc(string strProductCode, XmlDocument doc, ILicensable component, bool fHostStores)
+	internal void ProcessActivationXmlDoc(string strProductCode, XmlDocument doc, ILicensable component, bool fHostStores)
 	{
 		LicenceData data = new LicenceData();
 		ReadResponseData(doc.SelectSingleNode("*/data"), data);
@@ -734,7 +734,7 @@ internal class Licence
 		}
 	}
 
-	internal string LastVisitedComponent()
+	internal string GetProductCode()
 	{
 		return m_productCode;
 	}
@@ -854,12 +854,12 @@ internal class Licence
 			}
 		}
 
-		internal bool FOK()
+		internal bool IsOpen()
 		{
 			return Key != null;
 		}
 
-		internal string[] IColGetSubKeys()
+		internal string[] GetSubKeyNames()
 		{
 			return Key == null ? new string[0] : Key.GetSubKeyNames();
 		}

@@ -824,7 +824,7 @@ internal partial class LicensingWizardBase : Form
                     products = LicenseHelper.LoadLicenses(true);
                     return;
                 }
-                products = LicenseHelper.LoadLicenses(parameters.Licence.GetProductKey(), true);
+                products = LicenseHelper.LoadLicenses(parameters.Licence.GetSerialNumber(), true);
                 return;
             }
             else

@@ -109,7 +109,7 @@ internal partial class MachineSecurity {
 
     internal static string BuildMachineBoundKey(string strSig1, string strSig2, string strSig3) {
         uint iCRC = ComputeCrc16(strSig1);
-        uint iCRCValNew = ComputeCrc16(InternalGetCpuId());
+        uint iCRCValNew = ComputeCrc16(InternalGetMacAddress());
         if (iCRC != iCRCValNew) {
             iCRC ^= iCRCValNew;
         }
@@ -132,14 +132,14 @@ internal partial class MachineSecurity {
     }
 
     internal static string GetMachineKey() {
-        return BuildLicenseKey(InternalGetCpuId(), InternalGetVolumeSerial(), Environment.MachineName);
+        return BuildLicenseKey(InternalGetMacAddress(), InternalGetVolumeSerial(), Environment.MachineName);
     }
 
     internal static bool IsWindowsVista() {
         return Environment.OSVersion.Version.Major == 6;
     }
 
-    private static string InternalGetCpuId() {
+    private static string InternalGetMacAddress() {
         if (!NetworkInterface.GetIsNetworkAvailable())
             return ("NO CARD");
 

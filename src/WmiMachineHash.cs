@@ -189,13 +189,13 @@ internal static class WmiMachineHash
 			throw new ActivationConnectionException(ClientResources.RESPONSE_WRONG_FORMAT);
 		}
 
-		Licence.LicenceData ah = new Licence.LicenceData();
-		if (!Licence.ReadAcknowledgement(doc.SelectSingleNode("/"), ref ah))
+		Licence.LicenceData data = new Licence.LicenceData();
+		if (!Licence.ReadAcknowledgement(doc.SelectSingleNode("/"), ref data))
 		{
 			return false;
 		}
 
-		if (ah.NoMoreOffers)
+		if (data.NoMoreOffers)
 		{
 			return DeactivateAllProducts(licence.GetProductVersionMajor(),
 										licence.GetComponentName(),
@@ -204,7 +204,7 @@ internal static class WmiMachineHash
 										licence.GetProductClientData());
 		}
 
-		licence.ProcessActivatnXmlDoc(licence.LastVisitedComponent(), doc, component, false);
+		licence.ProcessActivationXmlDoc(licence.GetProductCode(), doc, component, false);
 
 		return true;
 	}
@@ -224,9 +224,9 @@ internal static class WmiMachineHash
 
 		List<string> productGUIDs = new List<string>(10);
 		Licence.RegistryKeyDeferrer keyReader = new Licence.RegistryKeyDeferrer(Licence.GetProductKey(null, componentname, componentminimummajorversion, componentmaximummajorversion));
-		if (keyReader.FOK())
+		if (keyReader.IsOpen())
 		{
-			foreach (string key in keyReader.IColGetSubKeys())
+			foreach (string key in keyReader.GetSubKeyNames())
 			{
 				if (LicenseHelper.IsValidKey(key))
 					productGUIDs.Add(key);
@@ -255,10 +255,10 @@ internal static class WmiMachineHash
 		if (!licence.ClearActivation(null, false))
 			return false;
 
-		Licence.RegistryKeyDeferrer pColGetSubKeys = new Licence.RegistryKeyDeferrer(Licence.GetProductKey(null, componentname, componentminimummajorversion, componentmaximummajorversion));
-		if (pColGetSubKeys.FOK())
+		Licence.RegistryKeyDeferrer keyReader = new Licence.RegistryKeyDeferrer(Licence.GetProductKey(null, componentname, componentminimummajorversion, componentmaximummajorversion));
+		if (keyReader.IsOpen())
 		{
-			foreach (string key in pColGetSubKeys.IColGetSubKeys())
+			foreach (string key in keyReader.GetSubKeyNames())
 			{
 				if (LicenseHelper.IsValidKey(key))
 				{
@@ -269,7 +269,7 @@ internal static class WmiMachineHash
 					}
 				}
 			}
-			pColGetSubKeys.CloseKey();
+			keyReader.CloseKey();
 		}
 
 		return true;

@@ -32,7 +32,7 @@ public class LicenceStoreTests
 
         Licence licence = WmiMachineHash.GetLicence(WidgetCode, 3, "Widget", 1, 4, "");
         Assert.False(licence.IsValid());
-        Assert.Equal(WidgetCode, licence.LastVisitedComponent());
+        Assert.Equal(WidgetCode, licence.GetProductCode());
         Assert.NotNull(Store.Open(WidgetCode));
     }
 
