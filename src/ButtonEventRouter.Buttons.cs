@@ -54,7 +54,7 @@ internal partial class ButtonEventRouter {
     private void RaiseButtonCommand(object sender, EventArgs e, ButtonId buttonId, object objData) {
         foreach (ButtonConfig config in m_rgButtonConfigs) {
             if (config.ButtonType == buttonId && config.ClickHandler != null) {
-                config.ClickHandler(new ButtonClickArgs(config.ObjCustomisableDataCmd, objData ?? config.ObjCustomisableData, sender, m_pageNavigator), e);
+                config.ClickHandler(new ButtonClickArgs(config.Command, objData ?? config.Data, sender, m_pageNavigator), e);
                 return;
             }
         }

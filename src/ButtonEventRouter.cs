@@ -12,8 +12,8 @@ internal partial class ButtonEventRouter {
         return ButtonId.One + (buttonIndexOneBased - 1);
     }
 
-    internal ButtonEventRouter(ButtonConfig[] rgBB) {
-        m_rgButtonConfigs = rgBB;
+    internal ButtonEventRouter(ButtonConfig[] buttonConfigs) {
+        m_rgButtonConfigs = buttonConfigs;
         m_buttonControl = null;
         m_pageNavigator = null;
         m_fHandlersDetached = true;
@@ -166,29 +166,29 @@ internal partial class ButtonEventRouter {
     internal class ButtonConfig {
         private readonly ButtonId m_buttonType;
         private readonly System.EventHandler<System.EventArgs> m_clickHandler;
-        private readonly object m_objCustomisableData;
-        private readonly object m_objCustomisableDataCmd;
+        private readonly object m_data;
+        private readonly object m_command;
         private object m_objTag;
         private readonly bool m_fEnabled;
         private readonly bool m_fVisible;
         private readonly string m_strText;
 
-        internal ButtonConfig(ButtonId etb, bool fEnabled, System.EventHandler<EventArgs> clickHandler, object objCustomisableDataCmd)
-            : this(etb, fEnabled, clickHandler, objCustomisableDataCmd, null) {
+        internal ButtonConfig(ButtonId buttonId, bool fEnabled, System.EventHandler<EventArgs> clickHandler, object command)
+            : this(buttonId, fEnabled, clickHandler, command, null) {
         }
 
-        internal ButtonConfig(ButtonId etb, bool fEnabled, System.EventHandler<EventArgs> clickHandler, object objCustomisableDataCmd, object objCustomisableData) : this(etb, fEnabled, true, clickHandler, objCustomisableDataCmd, objCustomisableData) {
+        internal ButtonConfig(ButtonId buttonId, bool fEnabled, System.EventHandler<EventArgs> clickHandler, object command, object data) : this(buttonId, fEnabled, true, clickHandler, command, data) {
         }
 
-        internal ButtonConfig(ButtonId etb, bool fEnabled, bool fVisible, System.EventHandler<EventArgs> clickHandler, object objCustomisableDataCmd, object objCustomisableData)
-            : this(etb, fEnabled, fVisible, clickHandler, objCustomisableDataCmd, objCustomisableData, null) {
+        internal ButtonConfig(ButtonId buttonId, bool fEnabled, bool fVisible, System.EventHandler<EventArgs> clickHandler, object command, object data)
+            : this(buttonId, fEnabled, fVisible, clickHandler, command, data, null) {
         }
 
-        internal ButtonConfig(ButtonId etb, bool fEnabled, bool fVisible, System.EventHandler<EventArgs> clickHandler, object objCustomisableDataCmd, object objCustomisableData, string strText) {
-            m_buttonType = etb;
+        internal ButtonConfig(ButtonId buttonId, bool fEnabled, bool fVisible, System.EventHandler<EventArgs> clickHandler, object command, object data, string strText) {
+            m_buttonType = buttonId;
             m_clickHandler = clickHandler;
-            m_objCustomisableDataCmd = objCustomisableDataCmd;
-            m_objCustomisableData = objCustomisableData;
+            m_command = command;
+            m_data = data;
             m_objTag = null;
             m_fEnabled = fEnabled;
             m_fVisible = fVisible;
@@ -198,12 +198,12 @@ internal partial class ButtonEventRouter {
             get { return m_buttonType; }
         }
 
-        internal object ObjCustomisableDataCmd {
-            get { return m_objCustomisableDataCmd; }
+        internal object Command {
+            get { return m_command; }
         }
 
-        internal object ObjCustomisableData {
-            get { return m_objCustomisableData; }
+        internal object Data {
+            get { return m_data; }
         }
 
         internal System.EventHandler<EventArgs> ClickHandler {
@@ -236,15 +236,15 @@ internal partial class ButtonEventRouter {
         internal object Source;
         internal LicensingWizardBase.PageNavigator Owner;
 
-        internal ButtonClickArgs(object objUserSpecifiedCmd, object source, LicensingWizardBase.PageNavigator pc)
-            : this(objUserSpecifiedCmd, null, source, pc) {
+        internal ButtonClickArgs(object command, object source, LicensingWizardBase.PageNavigator owner)
+            : this(command, null, source, owner) {
         }
 
-        internal ButtonClickArgs(object objUserSpecifiedCmd, object objUserSpecifiedData, object source, LicensingWizardBase.PageNavigator pc) {
-            this.Command = objUserSpecifiedCmd;
-            this.Data = objUserSpecifiedData;
+        internal ButtonClickArgs(object command, object data, object source, LicensingWizardBase.PageNavigator owner) {
+            this.Command = command;
+            this.Data = data;
             this.Source = source;
-            this.Owner = pc;
+            this.Owner = owner;
         }
     }
 }

@@ -29,7 +29,7 @@ internal class DialogForm : LicensingWizardBase
         this.buttonHandler = dlgButtonEvtHandler;
         this.paramPacket = dlgParamPkt;
         this.formText = strFormText ?? "";
-        this.buttons = Array.ConvertAll(buttonsCollection, b => new ButtonEventRouter.ButtonConfig(b.ButtonType, b.Enabled, b.Visible, new EventHandler<EventArgs>(this.OnDialogButton), b.ObjCustomisableDataCmd, b.ObjCustomisableData, b.Text));
+        this.buttons = Array.ConvertAll(buttonsCollection, b => new ButtonEventRouter.ButtonConfig(b.ButtonType, b.Enabled, b.Visible, new EventHandler<EventArgs>(this.OnDialogButton), b.Command, b.Data, b.Text));
         base.Name = "DialogForm" + context;
         // The page's own height, before the wizard's content panel sizes it.
         int iPageHeight = this.page.GetHeight();
@@ -75,7 +75,7 @@ internal class DialogForm : LicensingWizardBase
         {
             if (config.ButtonType == ButtonEventRouter.ButtonId.Cancel)
             {
-                this.HandOn(config.ObjCustomisableDataCmd, e);
+                this.HandOn(config.Command, e);
                 return;
             }
         }
