@@ -106,8 +106,7 @@ class ImageSerializer
         XmlElement idata = null;
         foreach (XmlElement e in elem.ChildNodes)
         {
-            string name;
-            switch ((name = e.Name))
+            switch (e.Name)
             {
                 case "Palette":
                     pal = e;
@@ -139,8 +138,7 @@ class ImageSerializer
             if (ce.Name == "C")
             {
                 int argb = int.Parse(ce.FirstChild.InnerText, System.Globalization.NumberStyles.HexNumber);
-                Color temp = Color.FromArgb(argb);
-                bmpPal.Entries[pi++] = temp;
+                bmpPal.Entries[pi++] = Color.FromArgb(argb);
             }
         }
         while (pi < bmpPal.Entries.Length)

@@ -160,14 +160,14 @@ class LicensingPageBase : UserControl
 				// the receiver is not called, so the page keeps its current text.
 				try
 				{
-					using(StreamReader stream1 = File.OpenText(str))
+					using(StreamReader reader = File.OpenText(str))
 					{
 						if(objAttrib.TextReceiver != null)
 						{
-							objAttrib.TextReceiver(stream1.ReadToEnd());
+							objAttrib.TextReceiver(reader.ReadToEnd());
 						}
 
-						stream1.Close();
+						reader.Close();
 					}
 				}
 				catch
@@ -201,16 +201,16 @@ class LicensingPageBase : UserControl
 				string str = objDialog.FileName;
 				try
 				{
-					using(StreamWriter stream1 = new StreamWriter(str))
+					using(StreamWriter writer = new StreamWriter(str))
 					{
-						string text1 = ((objAttrib.TextProvider != null) ? objAttrib.TextProvider() : "");
+						string text = ((objAttrib.TextProvider != null) ? objAttrib.TextProvider() : "");
 						// Empty text is skipped, leaving a zero-length file on disk.
-						if(text1 != "")
+						if(text != "")
 						{
-							stream1.Write(text1);
+							writer.Write(text);
 						}
 
-						stream1.Close();
+						writer.Close();
 					}
 				}
 				catch

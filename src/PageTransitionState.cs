@@ -46,7 +46,7 @@ internal partial class PageTransitionState : UserControl {
             AddNewButton(iOffsetButtonIndex);
         }
 
-        return m_rgButtons[iButtonIndexOneBased + 9];
+        return m_rgButtons[iOffsetButtonIndex];
     }
 
     private void InflateButtonList(int index) {
@@ -63,7 +63,7 @@ internal partial class PageTransitionState : UserControl {
         m_rgButtons[index].BackColor = m_btn1.BackColor;
         m_rgButtons[index].FlatStyle = m_btn1.FlatStyle;
         m_rgButtons[index].Location = new Point(0, 0);
-        m_rgButtons[index].Name = "m_btn" + index; ;
+        m_rgButtons[index].Name = "m_btn" + index;
         m_rgButtons[index].Size = m_btn1.Size;
         m_rgButtons[index].TabIndex = index;
         m_rgButtons[index].Text = "DES: " + index;

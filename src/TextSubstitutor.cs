@@ -32,18 +32,18 @@ class TextSubstitutor
 	/// <summary>
 	/// Create a new substitutor that makes a copy of its parent's list.
 	/// </summary>
-	/// <param name="OSSDParent"></param>
-	internal TextSubstitutor(TextSubstitutor OSSDParent) : this(OSSDParent, null)
+	/// <param name="parent"></param>
+	internal TextSubstitutor(TextSubstitutor parent) : this(parent, null)
 	{
 	}
 
 	/// <summary>
 	/// Create a new substitutor that makes a copy of its parent's list.
 	/// </summary>
-	/// <param name="OSSDParent"></param>
-	internal TextSubstitutor(TextSubstitutor OSSDParent, Object objContext)
+	/// <param name="parent"></param>
+	internal TextSubstitutor(TextSubstitutor parent, Object objContext)
 	{
-		substitutions = new Dictionary<string, Object>(OSSDParent.substitutions);
+		substitutions = new Dictionary<string, Object>(parent.substitutions);
 		m_Context = objContext;
 	}
 
