@@ -106,8 +106,8 @@ class DeactivationDialog : LicensingWizardBase
 		}
 	} // private void OnDeactivatingLicenseEventHandler()
 
-	// Used by LicensingWizardBase to determine a status message to display   
-	internal static string GetChildDialogSummaryText(object objContext)
+	// Used by DeactivationPage to fill in the {SERIAL_NUMBER} placeholder
+	internal static string GetSerialNumbersText(object objContext)
 	{
 		// Joins the serial numbers into a list; for example, three keys A, B and C become "A",
 		// delimiter, "B", the AND text, "C".

@@ -85,7 +85,7 @@ internal class DeactivationPage : SuccessPageBase
 			TextSubstitutor mappedStrings = new TextSubstitutor(substitutor, selection);
 			// Registered before either message is built so both the deactivated-products text and
 			// the remaining-licences text can use the serial number placeholder.
-			mappedStrings.AddSubstitution("{SERIAL_NUMBER}", new DeactivationDialog.ContextTextProvider(DeactivationDialog.GetChildDialogSummaryText));
+			mappedStrings.AddSubstitution("{SERIAL_NUMBER}", new DeactivationDialog.ContextTextProvider(DeactivationDialog.GetSerialNumbersText));
 
 			if (selection.SerialProducts != null)
 			{

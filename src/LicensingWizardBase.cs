@@ -243,7 +243,7 @@ internal partial class LicensingWizardBase : Form
     {
         if (this.PageController != null)
         {
-            return this.PageController.GetCurrentHelp().StrGetHelpURL();
+            return this.PageController.GetCurrentPage().StrGetHelpURL();
         }
         return "";
     }
@@ -676,7 +676,7 @@ internal partial class LicensingWizardBase : Form
             }
         }
 
-        internal LicensingPageBase GetCurrentHelp()
+        internal LicensingPageBase GetCurrentPage()
         {
             return this.pages[this.navigator.GetCurrentPage()].Page;
         }

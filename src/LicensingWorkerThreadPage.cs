@@ -266,7 +266,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 		}
 	}
 
-	internal void RaiseHostEvent()
+	internal void ShowOkDialog()
 	{
 		LicensingWizardBase.ShowOkDialog(this, wizardParams);
 	}
@@ -281,7 +281,7 @@ class LicensingWorkerThreadPage : LicensingPageBase
 		// was cancelled.
 		if (exception is LicenseStateException)
 		{
-			this.RaiseHostEvent();
+			this.ShowOkDialog();
 		}
 
 		if (m_LicensingWorkerEventHandler != null)

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZalriLio.Licensing.Client;
 
-// used to animate the tree list control
+// used to animate the spinner of the worker pages
 class SpinnerAnimation : IDisposable
 {
 	private ReliableTimer m_timAnimation;
